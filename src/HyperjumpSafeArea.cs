@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HyperjumpSafeArea : MonoBehaviour, IJumperCollider
+{
+    public void OnCollid(Player player)
+    {
+        player.HyperjumpSafeArea();
+    }
+}

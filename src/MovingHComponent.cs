@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class MovingHComponent : MonoBehaviour
+{
+    public float MaxXDist;
+    public float Speed = 10f;
+    public float VerticalSpeed = 10f;
+
+    public float Direction = -1;
+
+    public void Update()
+    {
+        var localPos = transform.localPosition;
+
+        localPos.x += Direction * Speed * Time.deltaTime;
+        localPos.y += VerticalSpeed * Time.deltaTime;
+
+        if (localPos.x * Direction > MaxXDist)
+        {
+            localPos.x = Direction * MaxXDist;
+            Direction *= -1;
+        }
+
+        transform.localPosition = localPos;
+    }
+
+}

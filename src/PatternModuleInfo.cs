@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Informations communes d'un emplacement de module
+/// </summary>
+public class PatternModuleInfo : MonoBehaviour
+{
+	public int ID;
+}

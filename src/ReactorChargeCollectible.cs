@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ReactorChargeCollectible : CollectibleFollower
+{
+	public override void OnCollid(Player player)
+	{
+		base.OnCollid(player);
+	}
+
+	public override void OnPowerUpCollid(BasePowerUP powerup)
+	{
+		if (this.m_state == TOP_STATES.TARGET)
+		{
+			powerup.OnCollidWithObject(this.gameObject);
+		}
+	}
+}
