@@ -4,7 +4,6 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.SceneManagement;
 using UnityEngine.Analytics;
-using Newtonsoft.Json;
 using UnityEngine.UI;
 
 public class PauseUICanvas : MonoBehaviour 

@@ -9,7 +9,7 @@ public class ReactorChargeCollectible : CollectibleFollower
 
 	public override void OnPowerUpCollid(BasePowerUP powerup)
 	{
-		if (this.m_state == TOP_STATES.TARGET)
+		if (this.m_state == CollectibleFollowerState.Passive)
 		{
 			powerup.OnCollidWithObject(this.gameObject);
 		}

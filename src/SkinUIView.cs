@@ -1,12 +1,12 @@
 using UnityEngine;
 using UnityEngine.UI;
 using CodeStage.AntiCheat.ObscuredTypes;
-using Boomlagoon.JSON;
 using FMODUnity;
 
 public interface IBuyableShopItem
 {
-
+	bool Byable();
+	void OnClic(bool forced);
 }
 
 //Ui View class of the bot bodies in the store

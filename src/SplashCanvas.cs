@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;

@@ -1,0 +1,102 @@
+// The start: plays the Unity player's part. Registers the scenes and resources, loads the first scene
+// (InitialSettings), runs the frame loop and reads taps and clicks, one command a line, from standard input.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStub;
+
+namespace Cosmobot.Host
+{
+    public static class Program
+    {
+        public const int FramesPerSecond = 60;
+
+        public static int Main(string[] args)
+        {
+            int data = Array.IndexOf(args, "--data");
+            if (data >= 0 && data + 1 < args.Length) Application.persistentDataPath = Path.GetFullPath(args[data + 1]);
+            var game = new Game();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (!game.Command(line, Console.Out)) return 0;
+            }
+            game.Command("quit", Console.Out);
+            return 0;
+        }
+    }
+
+    /// One launch of the game: the scenes registered and the first one loaded.
+    public class Game
+    {
+        public Game()
+        {
+            Engine.Reset();
+            Scenes.Register();
+            Engine.LoadNow(Scenes.First);
+        }
+
+        public void Wait(float seconds)
+        {
+            int frames = (int)Math.Round(seconds * Program.FramesPerSecond);
+            for (int i = 0; i < frames; i++) Engine.Step(1f / Program.FramesPerSecond);
+        }
+
+        public void Tap()
+        {
+            var centre = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Input.SetPointer(true, centre);
+            Engine.Step(1f / Program.FramesPerSecond);
+            Input.SetPointer(false, centre);
+            Engine.Step(1f / Program.FramesPerSecond);
+        }
+
+        /// A touch on the active Button whose GameObject has this name; false when there is none.
+        public bool Click(string name)
+        {
+            var button = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
+                .Select(g => g.GetComponent<Button>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable);
+            if (button == null) return false;
+            button.onClick.Invoke();
+            Engine.Step(1f / Program.FramesPerSecond);
+            return true;
+        }
+
+        /// The loaded scenes, then every active Text as its GameObject's name and its text.
+        public string Screen()
+        {
+            var w = new StringWriter();
+            w.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
+            foreach (var text in Engine.LiveObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled))
+                w.WriteLine(text.name + ": " + text.text);
+            return w.ToString();
+        }
+
+        public void Quit() { Engine.Quit(); }
+
+        /// Runs one command line; false once the game has quit.
+        public bool Command(string line, TextWriter output)
+        {
+            var parts = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return true;
+            float seconds;
+            switch (parts[0])
+            {
+                case "wait":
+                    if (parts.Length < 2 || !float.TryParse(parts[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+                    { output.WriteLine("wait needs a number of seconds"); return true; }
+                    Wait(seconds);
+                    return true;
+                case "tap": Tap(); return true;
+                case "click":
+                    if (parts.Length < 2 || !Click(parts[1])) output.WriteLine("no active button named " + (parts.Length < 2 ? "''" : parts[1]));
+                    return true;
+                case "screen": output.Write(Screen()); return true;
+                case "quit": Quit(); return false;
+                default: output.WriteLine("unknown command: " + line.Trim() + " (wait S, tap, click NAME, screen, quit)"); return true;
+            }
+        }
+    }
+}

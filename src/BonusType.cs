@@ -1,0 +1,7 @@
+public enum BonusType
+{
+    NONE,
+    FUEL,
+    POWERUP,
+    LOOTBOX
+}

@@ -1,0 +1,6 @@
+public enum CameraTriggerType
+{
+    Fix,
+    Target,
+    Player
+}

@@ -1,0 +1,6 @@
+public enum CollectibleFollowerState
+{
+    Passive,
+    Repulsed,
+    Attracted
+}

@@ -1,0 +1,4 @@
+public interface IJumperCollider
+{
+    void OnCollid(Player player);
+}

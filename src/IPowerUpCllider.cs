@@ -1,0 +1,4 @@
+public interface IPowerUpCllider
+{
+    void OnPowerUpCollid(BasePowerUP powerup);
+}

@@ -1,0 +1,9 @@
+public enum KillReason
+{
+    MOB,
+    MOBMOVE,
+    BIGMOB,
+    LASER,
+    ASTEROID,
+    SPACE
+}

@@ -1,0 +1,7 @@
+public enum LevelState
+{
+    Normal,
+    Tuto,
+    DailyChallenge,
+    Debug
+}

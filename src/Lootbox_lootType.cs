@@ -1,0 +1,11 @@
+public enum Lootbox_lootType
+{
+    NONE,
+    GOLD,
+    FUEL,
+    DRINK,
+    SHIELD,
+    CASH_MACHINE,
+    EYE,
+    SKIN
+}

@@ -1,0 +1,6 @@
+public enum PlanetType
+{
+    Simple,
+    Bursting,
+    Bumper
+}

@@ -1,0 +1,6 @@
+public enum PopupStyle
+{
+    NORMAL,
+    AD,
+    SINGLE_BUTTON
+}

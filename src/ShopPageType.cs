@@ -1,0 +1,8 @@
+public enum ShopPageType
+{
+    ATELIER,
+    POWERUP,
+    MYSTERYBOX,
+    SKIN,
+    EXPRESSION
+}

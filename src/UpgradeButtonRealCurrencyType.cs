@@ -1,0 +1,7 @@
+public enum UpgradeButtonRealCurrencyType
+{
+    AD,
+    GOLD_MULTIPLIER,
+    MEGA_LOOTBOX,
+    STARTER_PACK
+}

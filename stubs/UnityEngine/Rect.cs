@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.Rect (Unity engine): 2D rectangle given by position and size.
+namespace UnityEngine
+{
+    public struct Rect
+    {
+        public float x, y, width, height;
+
+        public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+    }
+}
