@@ -45,26 +45,63 @@ namespace Cosmobot.Host
 
         public static Sprite Sprite(string name) { return UnityEngine.Sprite.Blank(name); }
 
-        /// Fills each field of the component that the editor would have wired and that is still empty: a child
-        /// object with the component the field asks for (a blank sprite for a Sprite, an empty list for a list).
-        /// Fields whose type is one of the game's own scripts are left to the scene.
-        public static T Fill<T>(T component) where T : Component
+        /// Fields that the scripts instantiate: the editor wires prefabs (assets) to them, not scene objects.
+        static readonly HashSet<string> s_prefabFields = new HashSet<string>
         {
-            var type = component.GetType();
-            foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            "m_successFX", "ImpactFX", "popupPrefab", "PopupPrefab", "ViewPrefab", "PowerUpBurstFX", "LootPanelPrefab", "JumpFeedback",
+            "HyperJumpFeedback", "HyperLandFeedback", "Challenge", "BusrtFX", "BurstFX", "BulletPrefab", "BatteryPrefab", "AsteroidPrefab",
+            "SubGauge", "SmallExplosion", "PropulsFX", "PlayerPrefab", "HitFX", "GlassBreak", "FeedbackPrefab", "EndPowerUp",
+            "DrinkPrefab", "ChallengePanelPrefab", "m_miniReactorUI", "VisualPrefab", "WorldUIPrefab", "m_perfectTimeFX",
+            "m_perfectTextFX", "m_okTextFX", "m_goodTextFX", "m_failTextFX", "m_failFX", "reactorTarget",
+        };
+
+        /// Fills, as the editor's wiring would, each serialized field of a script that is still empty: a blank sprite
+        /// for a Sprite, a new child object with the component the field asks for (the scene's one where the scene
+        /// already has a script of that type), a prefab asset for a field that the scripts instantiate.
+        public class Filler
+        {
+            readonly Dictionary<Type, Component> m_shared = new Dictionary<Type, Component>();
+
+            public void Share(Component c) { m_shared[c.GetType()] = c; }
+
+            public T Fill<T>(T component, int depth = 0) where T : Component
             {
-                if (f.IsInitOnly || f.GetValue(component) != null && !(f.GetValue(component) is Object && !(Object)f.GetValue(component))) continue;
-                var ft = f.FieldType;
-                object value = null;
-                if (ft == typeof(Sprite)) value = Sprite(f.Name);
-                else if (ft == typeof(GameObject)) value = Go(f.Name, component.transform);
-                else if (typeof(Component).IsAssignableFrom(ft) && ft.Assembly == typeof(Object).Assembly && !ft.IsAbstract)
-                    value = ft == typeof(Transform) ? Go(f.Name, component.transform).transform : typeof(Build).GetMethod("Add").MakeGenericMethod(ft).Invoke(null, new object[] { f.Name, component.transform });
-                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
-                else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
-                if (value != null) f.SetValue(component, value);
+                if (IsGame(component.GetType()) && !m_shared.ContainsKey(component.GetType())) m_shared[component.GetType()] = component;
+                if (depth > 12) return component;
+                var fields = new List<FieldInfo>();
+                for (var t = component.GetType(); t != null && IsGame(t); t = t.BaseType)
+                    fields.AddRange(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => f.IsPublic || f.GetCustomAttribute<SerializeField>() != null));
+                foreach (var f in fields)
+                {
+                    var current = f.GetValue(component) as Object;
+                    if (current != null || f.IsInitOnly || f.IsNotSerialized || f.GetCustomAttribute<HideInInspector>() != null) continue;
+                    var value = Make(f.FieldType, f.Name, component.transform, depth);
+                    if (value != null) f.SetValue(component, value);
+                }
+                return component;
             }
-            return component;
+
+            Object Make(Type type, string name, Transform parent, int depth)
+            {
+                if (type == typeof(Sprite)) return Sprite(name);
+                bool component = typeof(Component).IsAssignableFrom(type) && !type.IsAbstract;
+                if (type != typeof(GameObject) && !component) return null;
+                if (s_prefabFields.Contains(name) || name.EndsWith("Prefab"))
+                    return UnityStub.Engine.Asset(() => Node(type, name, null, depth, new Filler()));
+                Component shared;
+                if (IsGame(type) && m_shared.TryGetValue(type, out shared)) return shared;
+                return Node(type, name, parent, depth, this);
+            }
+
+            static Object Node(Type type, string name, Transform parent, int depth, Filler filler)
+            {
+                if (type == typeof(GameObject)) return Go(name, parent, typeof(RectTransform));
+                if (!IsGame(type)) return (Component)typeof(Build).GetMethod("Add").MakeGenericMethod(type).Invoke(null, new object[] { name, parent });
+                return filler.Fill(Go(name, parent, typeof(RectTransform)).AddComponent(type), depth + 1);
+            }
         }
+
+        static bool IsGame(Type t) { return t.Assembly == typeof(Player).Assembly; }
     }
 }

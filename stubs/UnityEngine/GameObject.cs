@@ -59,6 +59,7 @@ namespace UnityEngine
             if (type == typeof(RectTransform)) { transform.ToRect(); return transform; }
             if (typeof(EventSystems.UIBehaviour).IsAssignableFrom(type) && !(transform is RectTransform)) transform.ToRect();
             var c = (Component)Activator.CreateInstance(type, true);
+            Cloner.SetDefaults(c);
             Attach(c);
             Engine.ComponentAdded(c);
             return c;

@@ -147,6 +147,26 @@ namespace UnityStub
             return result;
         }
 
+        // Unity's serializer never leaves a serialized string, list, array or [Serializable] object of a script null.
+        internal static void SetDefaults(object obj, int depth = 0)
+        {
+            if (obj.GetType().Assembly == s_engine || depth > 8) return;
+            foreach (var f in Fields(obj.GetType()))
+            {
+                if (f.GetValue(obj) != null) continue;
+                var t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(obj, "");
+                else if (t.IsArray) f.SetValue(obj, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(obj, Activator.CreateInstance(t));
+                else if (t.IsClass && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && Serializable(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var v = Activator.CreateInstance(t);
+                    f.SetValue(obj, v);
+                    SetDefaults(v, depth + 1);
+                }
+            }
+        }
+
         internal static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             bool engine = src.GetType().Assembly == s_engine;
