@@ -21,7 +21,7 @@ namespace Cosmobot.Host
         /// A new child object holding a component of type T (a RectTransform one for UI types).
         public static T Add<T>(string name, Transform parent = null) where T : Component
         {
-            bool ui = typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(CanvasGroup) || typeof(T) == typeof(Canvas);
+            bool ui = typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(typeof(T)) || typeof(T) == typeof(CanvasGroup) || typeof(T) == typeof(Canvas) || typeof(T) == typeof(RectTransform);
             var go = ui ? Go(name, parent, typeof(RectTransform)) : Go(name, parent);
             return typeof(T) == typeof(Transform) || typeof(T) == typeof(RectTransform) ? (T)(Component)go.transform : go.AddComponent<T>();
         }

@@ -59,7 +59,8 @@ namespace Cosmobot.Host
             var button = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
                 .Select(g => g.GetComponent<Button>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable);
             if (button == null) return false;
-            button.onClick.Invoke();
+            try { button.onClick.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
             Engine.Step(1f / Program.FramesPerSecond);
             return true;
         }
@@ -94,6 +95,19 @@ namespace Cosmobot.Host
                     if (parts.Length < 2 || !Click(parts[1])) output.WriteLine("no active button named " + (parts.Length < 2 ? "''" : parts[1]));
                     return true;
                 case "screen": output.Write(Screen()); return true;
+                case "dbg":
+                    System.Func<Vector3, string> V = v => "(" + v.x.ToString("0.0") + "," + v.y.ToString("0.0") + ")";
+                    foreach (var pl in UnityEngine.Object.FindObjectsOfType<Player>())
+                    {
+                        var f = typeof(Player).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                        var rb = pl.GetComponent<Rigidbody2D>();
+                        var cr = UnityEngine.Object.FindObjectOfType<CameraRoot>();
+                        output.WriteLine("t=" + Time.time.ToString("0.00") + " ts=" + Time.timeScale + " player " + V(pl.transform.position) + " state " + f.GetValue(pl) + " v " + V(rb.velocity) + " cam " + (cr ? V(cr.transform.position) : "-") + " fuel " + pl.Tanker.CurrentFuelCharge + " reactor " + pl.Reactor.ChargeCount() + " lock " + typeof(Player).GetField("m_lockInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " speed " + pl.initial_speed + " dt " + Time.deltaTime + " ready " + typeof(Player).GetField("_isReadyForFirstLaunch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " wait " + typeof(Player).GetField("_isWaitingForLaunch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " planet " + (pl.m_planet ? V(pl.m_planet.transform.position) : "-") + " next " + (pl.m_planet ? string.Join(" ", UnityEngine.Object.FindObjectsOfType<Planet>().Where(q => q.transform.position.y > pl.m_planet.transform.position.y + 1 && q.transform.position.y < pl.m_planet.transform.position.y + 16).Select(q => V(q.transform.position))) : ""));
+                    }
+                    return true;
+                case "find":
+                    foreach (var g in Engine.LiveObjects()) if (g.name.Contains(parts[1])) output.WriteLine(g.name + " active=" + g.activeInHierarchy + " pos=" + g.transform.position.x + "," + g.transform.position.y);
+                    return true;
                 case "quit": Quit(); return false;
                 default: output.WriteLine("unknown command: " + line.Trim() + " (wait S, tap, click NAME, screen, quit)"); return true;
             }

@@ -17,6 +17,7 @@ namespace Cosmobot.Host
             Engine.RegisterScene(First, () => Build.Go("InitialSettings").AddComponent<InitialSettings>().SceneName = "SplashScreen");
             Engine.RegisterScene("SplashScreen", SplashScreen);
             Resources.Register("Scene/LoadingScene", Engine.Asset(LoadingScenePrefab));
+            RegisterLevels();
         }
 
         /// The camera and the EventSystem that each scene has.

@@ -38,11 +38,11 @@ public class CameraRoot : MonoBehaviour
     {
         m_player = player;
         PlayerUI.Initialise(player, state);
+        ShopRoot.Initialise(player);
+        Skins.Initialise(player);
         Splash.Initialise(player, state);
         Options.Initialise(player);
         PauseUI.Initialise(player);
-        ShopRoot.Initialise(player);
-        Skins.Initialise(player);
     }
 
     public void SetTarget(Transform target, CameraTriggerType type, Vector3 offset, bool immediate = false)

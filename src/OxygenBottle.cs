@@ -39,12 +39,12 @@ public class OxygenBottle : MonoBehaviour
         ConsumeOxygen = false;
     }
 
-    // Oxygen runs out while the bot drifts with no reactor charge left; false when the bottle is empty.
+    // Oxygen runs out while the bot drifts, faster once no reactor charge can bring it back; false when the bottle is empty.
     public bool UpdateBottle(bool hasReactorCharge)
     {
-        if (ConsumeOxygen && !hasReactorCharge)
+        if (ConsumeOxygen)
         {
-            m_fillAmount = Mathf.Max(0, m_fillAmount - Time.deltaTime);
+            m_fillAmount = Mathf.Max(0, m_fillAmount - Time.deltaTime * (hasReactorCharge ? 1 : 2));
             UpdateVisual();
         }
 

@@ -9,7 +9,7 @@ public class TutoCanvas : MonoBehaviour
 
     private bool m_closeOnTap;
 
-    //pause: the game stops while the tip is read; closeOnTap: a tap hides the tip and lets the game run again
+    //pause: the game stops while the tip is read; closeOnTap: a tap hides the tip and lets the game (and the bot) run again
     public void Appears(bool pause, bool closeOnTap)
     {
         Tips.text = TranslationBase.Instance.GetTranslationFor(Tips.text);
@@ -29,6 +29,13 @@ public class TutoCanvas : MonoBehaviour
             m_closeOnTap = false;
             Group.alpha = 0;
             TimeManager.instance.SetTimeScale(1, float.MaxValue);
+
+            //The tutorial keeps the bot's input locked from its first landing until a tip is read
+            Player player = FindObjectOfType<Player>();
+            if (player != null)
+            {
+                player.LockInput(false);
+            }
         }
     }
 }

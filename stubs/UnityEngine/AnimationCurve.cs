@@ -13,9 +13,12 @@ namespace UnityEngine
         }
     }
 
+    [System.Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys;
+
+        public AnimationCurve() { keys = new Keyframe[0]; }
 
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 

@@ -112,22 +112,60 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        // An animation event of a clip (the editor's animation data): when the clip starts (a trigger, or a
+        // bool set true), the method is sent to the object's scripts after the delay.
+        class ClipEvent { public string Clip, Method; public float Delay; public bool Once; }
+        [NonSerialized] static readonly List<KeyValuePair<float, KeyValuePair<Animator, string>>> s_due = new List<KeyValuePair<float, KeyValuePair<Animator, string>>>();
+        List<ClipEvent> m_events = new List<ClipEvent>();
         public AnimatorUpdateMode updateMode;
         public float speed = 1f;
-        public readonly Dictionary<int, object> Parameters = new Dictionary<int, object>();
+        public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
         public readonly List<string> Triggers = new List<string>();
         static readonly Dictionary<int, string> s_names = new Dictionary<int, string>();
+
+        /// The stand-in's own: an animation event on a clip, as the editor's animation data would hold it.
+        public void AddEvent(string clip, float delay, string method) { AddEvent(clip, delay, method, false); }
+        /// once: the clip is reached only from the entry state (played once in the animator's life).
+        public void AddEvent(string clip, float delay, string method, bool once) { m_events.Add(new ClipEvent { Clip = clip, Delay = delay, Method = method, Once = once }); }
+
         public static int StringToHash(string name) { int h = name.GetHashCode(); s_names[h] = name; return h; }
-        public void SetBool(string name, bool value) { Parameters[StringToHash(name)] = value; }
-        public void SetBool(int id, bool value) { Parameters[id] = value; }
-        public bool GetBool(string name) { object v; return Parameters.TryGetValue(StringToHash(name), out v) && (bool)v; }
-        public void SetFloat(string name, float value) { Parameters[StringToHash(name)] = value; }
-        public void SetFloat(int id, float value) { Parameters[id] = value; }
-        public void SetInteger(string name, int value) { Parameters[StringToHash(name)] = value; }
-        public void SetTrigger(string name) { Triggers.Add(name); }
-        public void SetTrigger(int id) { string n; Triggers.Add(s_names.TryGetValue(id, out n) ? n : id.ToString()); }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
-        public void Play(string stateName) { Triggers.Add(stateName); }
+        static string Name(int id) { string n; return s_names.TryGetValue(id, out n) ? n : id.ToString(); }
+        float Now { get { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; } }
+
+        void Play(string clip)
+        {
+            foreach (var e in m_events.ToList())
+            {
+                if (e.Clip != clip) continue;
+                s_due.Add(new KeyValuePair<float, KeyValuePair<Animator, string>>(Now + e.Delay, new KeyValuePair<Animator, string>(this, e.Method)));
+                if (e.Once) m_events.Remove(e);
+            }
+        }
+        internal static void Tick()
+        {
+            foreach (var d in s_due.ToList())
+            {
+                var a = d.Value.Key;
+                if (a == null) { s_due.Remove(d); continue; }
+                if (d.Key > a.Now || !a.isActiveAndEnabled) continue;
+                s_due.Remove(d);
+                foreach (var mb in a.GetComponents<MonoBehaviour>()) UnityStub.Engine.Send(mb, d.Value.Value);
+            }
+        }
+
+        public void SetBool(string name, bool value)
+        {
+            object old;
+            bool was = Parameters.TryGetValue(name, out old) && (bool)old;
+            Parameters[name] = value;
+            if (value && !was) Play(name);
+        }
+        public void SetBool(int id, bool value) { SetBool(Name(id), value); }
+        public bool GetBool(string name) { object v; return Parameters.TryGetValue(name, out v) && (bool)v; }
+        public void SetFloat(string name, float value) { Parameters[name] = value; }
+        public void SetInteger(string name, int value) { Parameters[name] = value; }
+        public void SetTrigger(string name) { Triggers.Add(name); Play(name); }
+        public void SetTrigger(int id) { SetTrigger(Name(id)); }
     }
 
     public class Camera : Behaviour

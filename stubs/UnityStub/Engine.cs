@@ -103,7 +103,7 @@ namespace UnityStub
             if (go.m_scene == null && s_asset > 0) return;
             var scene = go.m_scene ?? ActiveScene;
             if (scene == null) { scene = new SceneRecord { Name = "Untitled" }; s_scenes.Add(scene); }
-            go.m_scene = scene;
+            SetScene(go, scene);
             if (!scene.Roots.Contains(go)) scene.Roots.Add(go);
         }
         internal static void RemoveRoot(GameObject go) { if (go.m_scene != null) go.m_scene.Roots.Remove(go); }
@@ -265,9 +265,13 @@ namespace UnityStub
         public static void Step(float dt)
         {
             s_frame++;
-            var loads = s_pendingLoads.ToList();
-            s_pendingLoads.Clear();
-            foreach (var l in loads) LoadNow(l.Key, l.Value);
+            // A scene that asks for another while it loads (LevelControler.Awake) gets it before the first Start.
+            while (s_pendingLoads.Count > 0)
+            {
+                var loads = s_pendingLoads.ToList();
+                s_pendingLoads.Clear();
+                foreach (var l in loads) LoadNow(l.Key, l.Value);
+            }
 
             Time.Advance(dt);
             foreach (var b in s_behaviours.ToList())
@@ -294,6 +298,7 @@ namespace UnityStub
                 }
             }
             RunCoroutines();
+            Animator.Tick();
             SendAll("LateUpdate");
             s_endOfFrame = true;
             RunCoroutines();
