@@ -241,6 +241,25 @@ namespace Cosmobot.Host
             options.Fader = Build.Add<CanvasGroup>("OptionsFader", options.transform);
             options.Panel = Build.Add<Image>("OptionsPanel", options.Fader.transform).gameObject;
             Build.Button("OptionsClose", options.Panel.transform, options, "Close");
+            options.FlagRoot = Rect("Flags", options.Panel.transform).gameObject;
+            foreach (var lang in new[] { "EN", "FR" })
+            {
+                var flag = Rect("Flag" + lang, options.FlagRoot.transform).gameObject.AddComponent<ChangeLangBtn>();
+                flag.Lang = lang;
+                flag.popupPrefab = PopupPrefab();
+                flag.CheckMark = Build.Go("CheckMark", flag.transform);
+                ClickOn(flag, flag, "OnClic").name = "Lang" + lang;
+            }
+            foreach (var type in new[] { AudioButtonType.MUSIC, AudioButtonType.SOUNDS })
+            {
+                var audio = Build.Add<Toggle>(type == AudioButtonType.MUSIC ? "Music" : "Sounds", options.Panel.transform).gameObject.AddComponent<AudioButtonControler>();
+                audio.AudioControl = type;
+                audio.Toggle = audio.GetComponent<Toggle>();
+                audio.Toggle.onValueChanged.AddPersistentListener(audio, "OnClic");
+            }
+            var delete = Rect("DeleteSaveRoot", options.Panel.transform).gameObject.AddComponent<OptionDeleteSaveButton>();
+            delete.popupPrefab = PopupPrefab();
+            ClickOn(delete, delete, "OnClic").name = "DeleteSave";
             filler.Fill(options);
             GameOverUI(cam.GameOverCanvas, filler);
             DialogueUI(cam.Dialogue, filler);
@@ -260,9 +279,17 @@ namespace Cosmobot.Host
             var reactor = Rect("ReactorUI", ui.transform).gameObject.AddComponent<ReactorUIRoot>();
             ui.ReactorRoot = reactor;
             reactor.ReactorSprite = Build.Add<Image>("ReactorSprite", reactor.transform);
-            reactor.ReactorSprite.gameObject.AddComponent<TweenColor>();
             reactor.BGGauge = Build.Add<Image>("ReactorGauge", reactor.transform);
-            reactor.BGGauge.gameObject.AddComponent<TweenColor>();
+            // The blinking of an empty reactor: looping tweens that the gauge turns on and off.
+            foreach (var blink in new[] { reactor.ReactorSprite.gameObject.AddComponent<TweenColor>(), reactor.BGGauge.gameObject.AddComponent<TweenColor>() })
+            {
+                blink.From = Color.white;
+                blink.To = Color.red;
+                blink.Duration = 0.5f;
+                blink.Loop = true;
+                blink.DestroyOnFinish = false;
+                blink.UnscaledTime = true;
+            }
             reactor.BGGauge.rectTransform.sizeDelta = new Vector2(40, 200);
             reactor.SubGauge = Rect("ReactorCharge", reactor.BGGauge.transform).gameObject.AddComponent<ReactorGauge>();
             reactor.SubGauge.StepFillReactor = Build.Add<Image>("StepFill", reactor.SubGauge.transform).gameObject;

@@ -53,15 +53,30 @@ namespace Cosmobot.Host
             Engine.Step(1f / Program.FramesPerSecond);
         }
 
-        /// A touch on the active Button whose GameObject has this name; false when there is none.
+        /// A touch on the active Button (or Toggle) whose GameObject has this name, as the EventSystem would pass
+        /// it on: not through a CanvasGroup that blocks it; false when there is none.
         public bool Click(string name)
         {
-            var button = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
-                .Select(g => g.GetComponent<Button>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable);
-            if (button == null) return false;
-            try { button.onClick.Invoke(); }
+            var target = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
+                .Select(g => g.GetComponent<Selectable>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable && Reachable(b.transform));
+            if (target == null) return false;
+            try
+            {
+                if (target is Toggle) ((Toggle)target).isOn = !((Toggle)target).isOn;
+                else if (target is Button) ((Button)target).onClick.Invoke();
+            }
             catch (Exception e) { Debug.LogException(e); }
             Engine.Step(1f / Program.FramesPerSecond);
+            return true;
+        }
+
+        static bool Reachable(Transform t)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && (!group.interactable || !group.blocksRaycasts)) return false;
+            }
             return true;
         }
 
@@ -95,19 +110,6 @@ namespace Cosmobot.Host
                     if (parts.Length < 2 || !Click(parts[1])) output.WriteLine("no active button named " + (parts.Length < 2 ? "''" : parts[1]));
                     return true;
                 case "screen": output.Write(Screen()); return true;
-                case "dbg":
-                    System.Func<Vector3, string> V = v => "(" + v.x.ToString("0.0") + "," + v.y.ToString("0.0") + ")";
-                    foreach (var pl in UnityEngine.Object.FindObjectsOfType<Player>())
-                    {
-                        var f = typeof(Player).GetField("m_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                        var rb = pl.GetComponent<Rigidbody2D>();
-                        var cr = UnityEngine.Object.FindObjectOfType<CameraRoot>();
-                        output.WriteLine("t=" + Time.time.ToString("0.00") + " ts=" + Time.timeScale + " player " + V(pl.transform.position) + " state " + f.GetValue(pl) + " v " + V(rb.velocity) + " cam " + (cr ? V(cr.transform.position) : "-") + " fuel " + pl.Tanker.CurrentFuelCharge + " reactor " + pl.Reactor.ChargeCount() + " lock " + typeof(Player).GetField("m_lockInput", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " speed " + pl.initial_speed + " dt " + Time.deltaTime + " ready " + typeof(Player).GetField("_isReadyForFirstLaunch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " wait " + typeof(Player).GetField("_isWaitingForLaunch", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(pl) + " planet " + (pl.m_planet ? V(pl.m_planet.transform.position) : "-") + " next " + (pl.m_planet ? string.Join(" ", UnityEngine.Object.FindObjectsOfType<Planet>().Where(q => q.transform.position.y > pl.m_planet.transform.position.y + 1 && q.transform.position.y < pl.m_planet.transform.position.y + 16).Select(q => V(q.transform.position))) : ""));
-                    }
-                    return true;
-                case "find":
-                    foreach (var g in Engine.LiveObjects()) if (g.name.Contains(parts[1])) output.WriteLine(g.name + " active=" + g.activeInHierarchy + " pos=" + g.transform.position.x + "," + g.transform.position.y);
-                    return true;
                 case "quit": Quit(); return false;
                 default: output.WriteLine("unknown command: " + line.Trim() + " (wait S, tap, click NAME, screen, quit)"); return true;
             }

@@ -1,21 +1,31 @@
+using CodeStage.AntiCheat.ObscuredTypes;
 using Xunit;
 
 namespace Cosmobot.Tests
 {
     public class BootTests
     {
-        [Fact]
-        public void SplashThenTapShowsTheLoadingScreen()
+        static string BootAndTap(GameRun run)
         {
-            var run = new GameRun();
-            run.Game.Wait(1);
+            run.Game.Wait(3);
             Assert.Contains("scenes: SplashScreen", run.Screen());
-            run.Game.Wait(2);
             run.Game.Tap();
             run.Game.Wait(1.5f);
-            var screen = run.Screen();
-            Assert.Contains("Label: --Loading--", screen);
-            Assert.Contains("Desc: ", screen);
+            var loading = run.Screen();
+            Assert.Contains("Label: --Loading--", loading);
+            run.Game.Wait(2);
+            return run.Screen();
+        }
+
+        [Fact]
+        public void SplashTapLoadsTheTutorialFirstThenTheEndlessRunOnceABotWasCounted()
+        {
+            var run = new GameRun();
+            Assert.Contains("scenes: Tuto, LevelComponent", BootAndTap(run));
+
+            ObscuredPrefs.SetInt("BotCount", 1);
+            run.Relaunch();
+            Assert.Contains("scenes: Endless, LevelComponent", BootAndTap(run));
         }
     }
 }

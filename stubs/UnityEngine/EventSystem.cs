@@ -39,8 +39,10 @@ namespace UnityEngine.Events
             {
                 if (call.target == null) continue;
                 var args = call.hasArgument ? new[] { call.argument } : dynamicArgs;
-                var method = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == call.methodName && m.GetParameters().Length == args.Length);
+                var methods = call.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(m => m.Name == call.methodName).ToList();
+                var method = methods.FirstOrDefault(m => m.GetParameters().Length == args.Length);
+                // As in the editor, a typed event may call a method that takes no argument.
+                if (method == null && !call.hasArgument) { method = methods.FirstOrDefault(m => m.GetParameters().Length == 0); args = new object[0]; }
                 if (method == null) { Debug.LogError("No method " + call.methodName + " on " + call.target); continue; }
                 try { method.Invoke(call.target, args); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
