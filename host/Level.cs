@@ -39,7 +39,7 @@ namespace Cosmobot.Host
             pm.CreditPattern = s_creditPattern;
             pm.PlanetList = new List<Planet> { s_planet, s_bursting, s_bumper };
             pm.EnemyList = new List<BaseEnemy> { s_pike, s_laser, s_moving, s_propulsorMob };
-            pm.CollectibleList = new List<GameObject> { s_coin, s_gift, s_barrel, s_recharger, s_charge, null, s_daily };
+            pm.CollectibleList = new List<GameObject> { s_coin, s_gift, s_barrel, s_recharger, s_charge, LootboxPrefab(), s_daily };
             pm.Ship = s_ship;
             level.LaunchPoint = Build.Go("LaunchPoint", level.transform).transform;
             level.FirstSpawn = Build.Go("FirstSpawn", level.transform).transform;
@@ -58,8 +58,8 @@ namespace Cosmobot.Host
             for (int i = 0; i < 8; i++) level.DailyChallengeWave.Difficulties.Add(new DailyChallengeDifficultyRange { MinDifficulty = i / 3, MaxDifficulty = i / 2 });
             level.DailyChallengeWave.minCollectible = 2;
             level.DailyChallengeWave.maxCollectible = 4;
-            // The tutorial's belt burns more fuel than the bot can carry yet: the first run ends there.
-            if (state == LevelState.Tuto) foreach (var w in level.Waves) { w.FuelRemovedPerAsteroid = 10; w.BeltCount = 8; w.MeteorPerLine = 12; }
+            // The tutorial's belt burns more fuel than the bot can carry yet (an asteroid empties the first tank): the first run ends there.
+            if (state == LevelState.Tuto) foreach (var w in level.Waves) { w.FuelRemovedPerAsteroid = 30; w.BeltCount = 8; w.MeteorPerLine = 12; }
             level.HyperJumpAsteroidManager = AsteroidBelts(level.transform, level.Waves[0].BeltCount);
 
             if (state != LevelState.Tuto) LaunchPad();
@@ -304,14 +304,16 @@ namespace Cosmobot.Host
             fuel.BG = Build.Add<Image>("FuelBG", fuel.transform).rectTransform;
             fuel.BG.sizeDelta = new Vector2(40, 300);
             ui.FuelCollectRoot = fuel;
-            var pause = Rect("PauseRoot", ui.transform);
-            Build.Button("Pause", pause, ((CameraRootOf(ui)).PauseUI), "Open");
+            // The pause button sits on the pause canvas, which shows it from the game's start (PauseUICanvas.OnGameStart) through the run.
+            var pause = Rect("PauseRoot", CameraRootOf(ui).PauseUI.transform);
+            Build.Button("Pause", pause, CameraRootOf(ui).PauseUI, "Open");
             var consume = ui.ConsumeUi = Rect("ItemConsume", ui.transform).gameObject.AddComponent<ItemConsumeUI>();
             consume.scaleInCurve = AnimationCurve.Linear(0, 0, 1, 1);
             consume.scaleOutCurve = AnimationCurve.Linear(0, 1, 1, 0);
             consume.duration = 0.5f;
             consume.waitDuration = 1;
             consume.faderAlphaMultiplier = consume.visualAlphaMultiplier = consume.visualScaleMultiplier = 1;
+            (ui.Lootbox = Build.Add<Image>("LootboxIcon", ui.transform)).raycastTarget = false;
             filler.Fill(ui);
             ui.MeterRoot.MeterTExt.name = "Distance";
         }
@@ -332,13 +334,13 @@ namespace Cosmobot.Host
             s.DailyBox.LootPanelPrefab = LootPanelPrefab();
             s.DailyBox.popupPrefab = PopupPrefab();
             s.DailyBox.ShopButton = s.ShopButton;
+            s.DailyBox.StartPanel = s.gameObject;
             s.ChallengeButton = Rect("ChallengesOpen", s.transform).gameObject.AddComponent<ChallengeOpenButton>();
             Build.Button("Challenges", s.ChallengeButton.transform, s.ChallengeButton, "OnClick");
             s.ChallengeButton.gameObject.SetActive(false);
             s.DailyBtn = Rect("DailyChallenge", s.transform).gameObject.AddComponent<DailyChallengeUIBtn>();
             s.DailyBtn.Root = Build.Button("Daily", s.DailyBtn.transform, s.DailyBtn, "OnClic").gameObject;
             s.DailyBtn.popupPrefab = PopupPrefab();
-            Build.Button("DailyMode", s.transform, s, "SwitchModeDaily");
             s.InvisibleButton = Build.Button("Invisible", s.transform, s, "InvisibleButtonClick").gameObject;
             s.JumpText = Build.Text("JumpText", s.transform, "Tap to jump").gameObject;
             Build.Button("Options", s.transform, cam.Options, "Open");
@@ -453,6 +455,14 @@ namespace Cosmobot.Host
             g.SuccesGroup = Build.Add<CanvasGroup>("DailySuccess", d);
             g.Stars = new List<GameObject>();
             for (int i = 0; i < 3; i++) g.Stars.Add(Build.Add<Image>("Star" + i, g.SuccesGroup.transform).gameObject);
+            // The daily leaderboards (friends / global): the daily result's button opens them on the friends' one.
+            var boards = Build.Add<Canvas>("DailyLeaderboards", g.transform.parent).gameObject.AddComponent<DailyLeaderboardsPanel>();
+            boards.Leaderboard = Build.Text("Leaderboard", boards.transform);
+            boards.FriendsButton = Build.Button("LeaderboardFriends", boards.transform, boards, "ClicFriends");
+            boards.WorldButton = Build.Button("LeaderboardGlobal", boards.transform, boards, "ClicWorld");
+            Build.Button("LeaderboardClose", boards.transform, boards, "Close");
+            boards.gameObject.SetActive(false);
+            Build.Button("Leaderboards", d, boards.gameObject, "SetActive", true).onClick.AddPersistentListener(boards, "ClicFriends");
             g.Challenge = Engine.Asset(ChallengePanelPrefab);
             g.LootPanelPrefab = LootPanelPrefab();
             g.CardRoot = Build.Go("CardRoot", g.transform);

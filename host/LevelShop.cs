@@ -39,6 +39,7 @@ namespace Cosmobot.Host
             shop.CanvaFader = shop.GetComponent<CanvasGroup>();
             shop.Fader = Build.Add<Image>("ShopFader", shop.transform);
             shop.Root = Build.Add<Image>("ShopPanel", shop.transform).gameObject;
+            shop.Root.AddComponent<ShopRootVisual>();
             var r = shop.Root.transform;
             shop.TabRoot = Rect("ShopTabs", r).gameObject.AddComponent<ShopTabRoot>();
             shop.PanelRoot = Rect("ShopPages", r).gameObject.AddComponent<ShopPanelRoot>();
@@ -49,7 +50,7 @@ namespace Cosmobot.Host
             buy.Button = ClickOn(buy, buy, "OnClic");
             buy.PriceLabel = Build.Text("Price", buy.transform);
             shop.BuyButton = shop.PurchaseRoot.BuyButton = buy;
-            shop.GoldView = Rect("ShopGold", r).gameObject.AddComponent<GoldUIView>();
+            shop.GoldView = Build.Add<Image>("ShopGold", r).gameObject.AddComponent<GoldUIView>();
             shop.GoldView.CoinLabel = Build.Text("ShopGoldLabel", shop.GoldView.transform);
             buy.GoldView = shop.GoldView.gameObject;
             shop.CloseBtn = Build.Button("ShopClose", r, shop, "OnPlayClic").gameObject;
@@ -91,7 +92,34 @@ namespace Cosmobot.Host
             var starter = Rect("StarterPack", store.transform).gameObject.AddComponent<ShopUpgradeStarterPack>();
             starter.StarterPackItem = store.transform.Find("Offer_STARTER_PACK").GetComponent<ShopUpgradeButtonReal>();
             Tab(shop.TabRoot, store, "Store");
+            // The bonus items owned, on the splash screen; the shop fades it in while open.
+            var gift = cam.Splash.GiftPanel = Rect("LootGift", cam.Splash.transform).gameObject.AddComponent<LootGiftPanel>();
+            shop.LootCount = gift.gameObject.AddComponent<CanvasGroup>();
+            foreach (var type in pages[2].Items)
+            {
+                var count = Rect("Count_" + type, gift.transform).gameObject.AddComponent<GetLootCount>();
+                count.UpgradeType = type;
+                count.CountLabel = Build.Text("LootCount_" + type, count.transform);
+            }
             filler.Fill(shop);
+        }
+
+        static GameObject s_lootbox;
+
+        // The lootbox that a LOOTBOX pattern holds (CollectibleList[5]).
+        static GameObject LootboxPrefab()
+        {
+            return s_lootbox != null ? s_lootbox : (s_lootbox = UnityStub.Engine.Asset(() => Collectible<LootboxPickup>("Lootbox", 1f)));
+        }
+
+        // The lootbox prefab's pick-up script, which the first commit lacks: on touch it collects the run's lootbox.
+        public class LootboxPickup : MonoBehaviour, IJumperCollider
+        {
+            public void OnCollid(Player player)
+            {
+                player.RunInformation.CollectLootbox();
+                Destroy(gameObject);
+            }
         }
 
         static LootboxPanel s_lootPanel;
@@ -104,6 +132,7 @@ namespace Cosmobot.Host
             {
                 var canvas = Build.Add<Canvas>("LootboxPanel");
                 var panel = canvas.gameObject.AddComponent<LootboxPanel>();
+                canvas.gameObject.AddComponent<CanvasGroup>();
                 var animator = canvas.gameObject.AddComponent<Animator>();
                 animator.AddEvent("Open", 0.5f, "SetClicable");
                 animator.AddEvent("Reveal", 0.5f, "RevealEnd");
@@ -151,6 +180,7 @@ namespace Cosmobot.Host
             skinPage.gameObject.AddComponent<ScrollRect>().content = content;
             skinPage.ViewPrefab = Rect("SkinItem", content).gameObject.AddComponent<SkinUIView>();
             ClickOn(skinPage.ViewPrefab, skinPage.ViewPrefab, "OnClic", false);
+            skinPage.ViewPrefab.Pastille = Build.Text("NewSkin", skinPage.ViewPrefab.transform, "NEW").gameObject;
             var eyePage = skins.EyePanelView = Page<ExpressionPanelView>("EyeList", skins.PanelRoot.transform, ShopPageType.EXPRESSION);
             var eyes = Rect("EyeContent", eyePage.transform);
             eyes.gameObject.AddComponent<ContentSizeFitter>();
@@ -161,6 +191,7 @@ namespace Cosmobot.Host
             Tab(skins.TabRoot, eyePage, "Eyes");
             var open = Rect("SkinsOpenRoot", cam.Splash.transform).gameObject.AddComponent<SkinOpenButton>();
             open.Panel = skins;
+            open.Pastille = Build.Text("NewSkins", open.transform, "NEW").gameObject;
             ClickOn(open, open, "OnClic").name = "SkinsOpen";
             filler.Fill(skins);
             filler.Fill(open);

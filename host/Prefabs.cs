@@ -444,7 +444,7 @@ namespace Cosmobot.Host
                 Column("Fuel", 0, BonusType.FUEL).Item(0, 1.5f * Step, 2).Item(0, 2.5f * Step, 2).Item(0, 3.5f * Step, 2).Info,
                 Column("Fuel2", 2, BonusType.FUEL).Item(0, 1.5f * Step, 2).Item(0, 2.5f * Step, 2).Item(0, 3.5f * Step, 2).Mob(6, 2.5f * Step, 3).Info,
                 Column("Gift", 0, BonusType.POWERUP).Item(0, 2.5f * Step, 1).Info,
-                Column("Lootbox", 0, BonusType.LOOTBOX).Item(0, 2.5f * Step, 4).Info,
+                Column("Lootbox", 0, BonusType.LOOTBOX).Item(0, 2.5f * Step, 5).Info,
             };
             foreach (PowerUpType t in new[] { PowerUpType.Magnetor, PowerUpType.Destructor, PowerUpType.Propulsor, PowerUpType.Meteor, PowerUpType.esquivator, PowerUpType.invador, PowerUpType.Eclator })
                 s_patterns.Add(Column("Power" + t, 0, BonusType.NONE, t).Coins(-4, Step, 3 * Step, 5, 1).Mob(5, 2 * Step, 0).Info);

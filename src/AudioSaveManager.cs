@@ -1,8 +1,11 @@
+using FMODUnity;
 using UnityEngine;
 
-//Music and sound switches of the options, kept between launches
+//Music and sound switches of the options, kept between launches; the sounds (events under "SD") are muted on their FMOD bus
 public static class AudioSaveManager
 {
+    private const string SoundBus = "bus:/SD";
+
     public static bool s_musicEnable = true;
     public static bool s_SoundEnable = true;
 
@@ -10,6 +13,7 @@ public static class AudioSaveManager
     {
         s_musicEnable = PlayerPrefs.GetInt("MusicEnable", 1) == 1;
         s_SoundEnable = PlayerPrefs.GetInt("SoundEnable", 1) == 1;
+        RuntimeManager.GetBus(SoundBus).setMute(!s_SoundEnable);
     }
 
     public static void SaveMusicPreference(bool enable)
@@ -25,5 +29,6 @@ public static class AudioSaveManager
         s_SoundEnable = enable;
         PlayerPrefs.SetInt("SoundEnable", enable ? 1 : 0);
         PlayerPrefs.Save();
+        RuntimeManager.GetBus(SoundBus).setMute(!enable);
     }
 }

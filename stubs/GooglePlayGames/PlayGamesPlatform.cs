@@ -22,9 +22,15 @@ namespace GooglePlayGames
             get { return s_instance ?? (s_instance = new PlayGamesPlatform()); }
         }
 
+        // A player keeps one score a day on a board: the best one.
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            Scores.Add(new PlayGamesScore(DateTime.UtcNow, board, 0, LocalUserId, score));
+            PlayGamesScore today = Scores.Find(s => s.leaderboardID == board && s.userID == LocalUserId && s.date.Date == DateTime.UtcNow.Date);
+            if (today == null || today.value < score)
+            {
+                Scores.Remove(today);
+                Scores.Add(new PlayGamesScore(DateTime.UtcNow, board, 0, LocalUserId, score));
+            }
             if (callback != null)
             {
                 callback(true);
@@ -35,8 +41,11 @@ namespace GooglePlayGames
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
             double current;
-            Achievements.TryGetValue(achievementID, out current);
-            Achievements[achievementID] = Math.Max(current, progress);
+            if (!Achievements.TryGetValue(achievementID, out current) || progress > current)
+            {
+                Achievements[achievementID] = progress;
+                UnityEngine.Debug.Log("Achievement " + achievementID + ": " + progress + "%");
+            }
             if (callback != null)
             {
                 callback(true);

@@ -22,14 +22,20 @@ namespace Unity.Notifications.Android
     {
         public static readonly List<AndroidNotification> Scheduled = new List<AndroidNotification>();
 
+        // The device's log tells what it schedules and cancels.
         public static int SendNotification(AndroidNotification notification, string channelId)
         {
             Scheduled.Add(notification);
+            UnityEngine.Debug.Log("Notification scheduled for " + notification.FireTime.ToString("yyyy-MM-dd HH:mm") + ": " + notification.Text);
             return Scheduled.Count;
         }
 
         public static void CancelAllNotifications()
         {
+            if (Scheduled.Count > 0)
+            {
+                UnityEngine.Debug.Log("Notifications cancelled: " + Scheduled.Count);
+            }
             Scheduled.Clear();
         }
     }

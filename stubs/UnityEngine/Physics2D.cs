@@ -73,7 +73,8 @@ namespace UnityEngine
 
         internal static void Simulate(float dt)
         {
-            foreach (var rb in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList())
+            var live = Engine.LiveObjects().Where(g => g.activeInHierarchy).ToList();
+            foreach (var rb in live.SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList())
             {
                 if (rb.bodyType == RigidbodyType2D.Static) continue;
                 if (rb.bodyType == RigidbodyType2D.Dynamic)
@@ -87,15 +88,18 @@ namespace UnityEngine
                 if (rb.angularVelocity != 0) t.rotation = Quaternion.Euler(0, 0, rb.angularVelocity * dt) * t.rotation;
             }
 
-            var colliders = LiveColliders();
+            // Bodies, centres and radii read once a step: the pairs below only compare them.
+            var colliders = live.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.enabled).ToList();
+            var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
+            var centers = colliders.Select(c => c.WorldCenter).ToList();
+            var radii = colliders.Select(c => c.WorldRadius).ToList();
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb) continue;
-                    if ((a.WorldCenter - b.WorldCenter).magnitude > a.WorldRadius + b.WorldRadius) continue;
+                    if (ReferenceEquals(bodies[i], bodies[j])) continue;
+                    if ((centers[i] - centers[j]).magnitude > radii[i] + radii[j]) continue;
                     var key = Tuple.Create(a, b);
                     now.Add(key);
                     bool trigger = a.isTrigger || b.isTrigger;
