@@ -1,6 +1,7 @@
 // The level scenes: "Tuto", "Endless" and "DailyChallenge" (a LevelControler and what the level needs), the additive
 // "LevelComponent" (camera rig and the UI of the run) and "RateUS", as the editor's scene files hold them.
 using System.Collections.Generic;
+using RateUs;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

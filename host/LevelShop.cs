@@ -109,17 +109,7 @@ namespace Cosmobot.Host
         // The lootbox that a LOOTBOX pattern holds (CollectibleList[5]).
         static GameObject LootboxPrefab()
         {
-            return s_lootbox != null ? s_lootbox : (s_lootbox = UnityStub.Engine.Asset(() => Collectible<LootboxPickup>("Lootbox", 1f)));
-        }
-
-        // The lootbox prefab's pick-up script, which the first commit lacks: on touch it collects the run's lootbox.
-        public class LootboxPickup : MonoBehaviour, IJumperCollider
-        {
-            public void OnCollid(Player player)
-            {
-                player.RunInformation.CollectLootbox();
-                Destroy(gameObject);
-            }
+            return s_lootbox != null ? s_lootbox : (s_lootbox = UnityStub.Engine.Asset(() => Collectible<LootboxCollectible>("Lootbox", 1f)));
         }
 
         static LootboxPanel s_lootPanel;

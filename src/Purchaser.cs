@@ -78,8 +78,11 @@ public class Purchaser
         return m_products.Contains(productId) ? (float)StoreStandIn.Price(productId) : 0f;
     }
 
+    //The completion callback, set by the caller right before, is for this purchase only
     public void BuyProductID(string productId)
     {
+        Action onComplete = OnPurchaseCompleteAction;
+        OnPurchaseCompleteAction = null;
         if (!m_products.Contains(productId) || !StoreStandIn.Purchase(productId))
         {
             Debug.Log("Purchase failed: " + productId);
@@ -87,9 +90,9 @@ public class Purchaser
         }
 
         RecordPurchase(productId);
-        if (OnPurchaseCompleteAction != null)
+        if (onComplete != null)
         {
-            OnPurchaseCompleteAction();
+            onComplete();
         }
     }
 

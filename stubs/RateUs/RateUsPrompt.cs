@@ -3,7 +3,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
-namespace Cosmobot.Host
+namespace RateUs
 {
     public class RateUsPrompt : MonoBehaviour
     {
