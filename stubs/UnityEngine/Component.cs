@@ -60,7 +60,6 @@ namespace UnityEngine
         {
             foreach (var co in m_coroutines.ToArray()) if (co.Root == routine) co.Stop();
         }
-        public void StopAllCoroutines() { foreach (var co in m_coroutines.ToArray()) co.Stop(); }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -69,8 +68,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { m_invokes.Clear(); }
         public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.Method == methodName); }
-        public bool IsInvoking(string methodName) { return m_invokes.Exists(i => i.Method == methodName); }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -102,9 +102,5 @@ namespace UnityEngine
         {
             return Engine.LiveObjects().FirstOrDefault(go => go.activeInHierarchy && go.tag == tag);
         }
-        public static GameObject Find(string name)
-        {
-            return Engine.LiveObjects().FirstOrDefault(go => go.activeInHierarchy && go.name == name);
-        }
     }
 }

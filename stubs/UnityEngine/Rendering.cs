@@ -47,7 +47,6 @@ namespace UnityEngine
         public bool enabled = true;
         public Material sharedMaterial = new Material();
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         MaterialPropertyBlock m_block = new MaterialPropertyBlock();
         public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
         public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(m_block); }
@@ -163,7 +162,6 @@ namespace UnityEngine
         public void SetBool(int id, bool value) { SetBool(Name(id), value); }
         public bool GetBool(string name) { object v; return Parameters.TryGetValue(name, out v) && (bool)v; }
         public void SetFloat(string name, float value) { Parameters[name] = value; }
-        public void SetInteger(string name, int value) { Parameters[name] = value; }
         public void SetTrigger(string name) { Triggers.Add(name); Play(name); }
         public void SetTrigger(int id) { SetTrigger(Name(id)); }
     }
@@ -187,7 +185,6 @@ namespace UnityEngine
             float h = orthographicSize, w = h * Screen.width / Screen.height;
             return transform.position + new Vector3((p.x - 0.5f) * 2 * w, (p.y - 0.5f) * 2 * h, p.z);
         }
-        public Vector3 ScreenToWorldPoint(Vector3 p) { return ViewportToWorldPoint(ScreenToViewportPoint(p)); }
         public Vector3 WorldToViewportPoint(Vector3 p)
         {
             float h = orthographicSize, w = h * Screen.width / Screen.height;

@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement
         internal Engine.SceneRecord m_record;
         public string name { get { return m_record == null ? null : m_record.Name; } }
         public bool isLoaded { get { return m_record != null && Engine.s_scenes.Contains(m_record); } }
-        public GameObject[] GetRootGameObjects() { return m_record.Roots.Where(r => r).ToArray(); }
     }
 
     public static class SceneManager
@@ -21,6 +20,5 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
         public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.QueueLoad(sceneName, mode); }
         public static Scene GetSceneAt(int index) { return new Scene { m_record = Engine.s_scenes[index] }; }
-        public static Scene GetActiveScene() { return new Scene { m_record = Engine.ActiveScene }; }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : s_deltaTime; } }
         public static float fixedDeltaTime { get; set; }
-        public static int frameCount { get { return UnityStub.Engine.s_frame; } }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = Mathf.Max(0f, value); } }
 
         static Time() { Reset(); }

@@ -66,7 +66,6 @@ namespace UnityEngine.UI
         public RectTransform content;
         public bool inertia = true, horizontal = true, vertical = true;
         public Vector2 velocity;
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
     }
 
     public class ContentSizeFitter : UIBehaviour
