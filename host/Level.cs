@@ -39,7 +39,7 @@ namespace Cosmobot.Host
             pm.MeteorPattern = s_meteorPattern;
             pm.CreditPattern = s_creditPattern;
             pm.PlanetList = new List<Planet> { s_planet, s_bursting, s_bumper };
-            pm.EnemyList = new List<BaseEnemy> { s_pike, s_laser, s_moving, s_propulsorMob };
+            pm.EnemyList = new List<BaseEnemy> { s_pike, s_laser, s_moving, s_propulsorMob, s_slidingPike };
             pm.CollectibleList = new List<GameObject> { s_coin, s_gift, s_barrel, s_recharger, s_charge, LootboxPrefab(), s_daily };
             pm.Ship = s_ship;
             level.LaunchPoint = Build.Go("LaunchPoint", level.transform).transform;
@@ -82,7 +82,7 @@ namespace Cosmobot.Host
                 {
                     Entry(Lootbox_lootType.GOLD, 50, 10), Entry(Lootbox_lootType.GOLD, 500, 1, true), Entry(Lootbox_lootType.FUEL, 1, 4),
                     Entry(Lootbox_lootType.DRINK, 1, 4), Entry(Lootbox_lootType.SHIELD, 1, 4), Entry(Lootbox_lootType.CASH_MACHINE, 1, 3),
-                    Entry(Lootbox_lootType.EYE, 1, 2, true), Entry(Lootbox_lootType.SKIN, 1, 1, true),
+                    Entry(Lootbox_lootType.EYE, 1, 2, true), Entry(Lootbox_lootType.SKIN, 6, 1, true),
                 },
             };
         }
@@ -237,6 +237,7 @@ namespace Cosmobot.Host
             Build.Button("Resume", pause.Panel.transform, pause, "Close");
             Build.Button("PauseRestart", pause.Panel.transform, pause, "Restart");
             pause.PopupPrefab = PopupPrefab();
+            pause.ChallengeRoot = ChallengeCards(pause.Panel.transform);
             filler.Fill(pause);
             var options = cam.Options;
             options.Fader = Build.Add<CanvasGroup>("OptionsFader", options.transform);
@@ -331,7 +332,8 @@ namespace Cosmobot.Host
             s.ShopButton.transform.SetParent(Rect("ShopButtonFrame", s.transform), false);
             ToShopButtonOf(s.ShopButton, cam, cam.ShopRoot, "OpenShop", "Shop");
             s.DailyBox = Rect("DailyBox", s.transform).gameObject.AddComponent<LootboxDailyRoot>();
-            Build.Button("DailyBoxOpen", s.DailyBox.transform, s.DailyBox, "OnClic");
+            s.DailyBox.Root = Rect("Root", s.DailyBox.transform).gameObject;
+            Build.Button("DailyBoxOpen", s.DailyBox.Root.transform, s.DailyBox, "OnClic");
             s.DailyBox.LootPanelPrefab = LootPanelPrefab();
             s.DailyBox.popupPrefab = PopupPrefab();
             s.DailyBox.ShopButton = s.ShopButton;
@@ -384,20 +386,27 @@ namespace Cosmobot.Host
             var canvas = Build.Add<Canvas>("ChallengePanel");
             canvas.gameObject.AddComponent<CanvasGroup>();
             var panel = canvas.gameObject.AddComponent<ChallengeViewPanel>();
-            panel.ChallengeRoot = Rect("ChallengeRoot", canvas.transform).gameObject.AddComponent<ChallengeUIRoot>();
-            panel.ChallengeRoot.Cards = new List<ChallengeCard>();
+            panel.ChallengeRoot = ChallengeCards(canvas.transform);
+            panel.CloseBtn = Build.Button("ChallengeClose", canvas.transform, panel, "Close").gameObject;
+            new Build.Filler().Fill(panel);
+            return panel;
+        }
+
+        // The three challenge cards, as the challenge panel and the pause panel show them.
+        static ChallengeUIRoot ChallengeCards(Transform parent)
+        {
+            var root = Rect("ChallengeRoot", parent).gameObject.AddComponent<ChallengeUIRoot>();
+            root.Cards = new List<ChallengeCard>();
             for (int i = 0; i < 3; i++)
             {
-                var card = Build.Add<Image>("ChallengeCard" + i, panel.ChallengeRoot.transform).gameObject.AddComponent<ChallengeCard>();
+                var card = Build.Add<Image>("ChallengeCard" + i, root.transform).gameObject.AddComponent<ChallengeCard>();
                 card.Description = Build.Text("ChallengeDescription" + i, card.transform);
                 card.Progress = Build.Text("ChallengeProgress" + i, card.transform);
                 card.Reward = Build.Text("ChallengeReward" + i, card.transform);
                 card.Done = Build.Go("Done", card.transform);
-                panel.ChallengeRoot.Cards.Add(card);
+                root.Cards.Add(card);
             }
-            panel.CloseBtn = Build.Button("ChallengeClose", canvas.transform, panel, "Close").gameObject;
-            new Build.Filler().Fill(panel);
-            return panel;
+            return root;
         }
 
         static Popup s_popup;
@@ -467,9 +476,23 @@ namespace Cosmobot.Host
             g.Challenge = Engine.Asset(ChallengePanelPrefab);
             g.LootPanelPrefab = LootPanelPrefab();
             g.CardRoot = Build.Go("CardRoot", g.transform);
-            var calendar = Build.Go("Calendar", g.transform).AddComponent<CalendarController>();
-            calendar.SkinDates = new List<string> { "2024-12-25", "2025-01-01" };
-            calendar.Skins = new List<Skin> { s_skins[7], s_skins[7] };
+            var calendar = Build.Go("Calendar", d).AddComponent<CalendarController>();
+            // The gold bot on the 25th of every month of 2026 and 2027; a day of the current month shows its skin.
+            calendar.SkinDates = new List<string>();
+            calendar.Skins = new List<Skin>();
+            for (int month = 0; month < 24; month++)
+            {
+                calendar.SkinDates.Add(new System.DateTime(2026 + month / 12, month % 12 + 1, 25).ToString("yyyy-MM-dd"));
+                calendar.Skins.Add(s_skins[7]);
+            }
+            calendar.SkinPreview = Build.Add<Image>("SkinPreview", calendar.transform);
+            var today = DailyChallengeManager.GetUTC7Date();
+            for (int day = 1; day <= System.DateTime.DaysInMonth(today.Year, today.Month); day++)
+            {
+                var item = Rect("Day" + day, calendar.transform).gameObject.AddComponent<CalendarDateItem>();
+                item.LabelText = Build.Text("DayNumber", item.transform, day.ToString());
+                ClickOn(item, item, "OnDateItemClick");
+            }
             g.Calendar = calendar;
             filler.Fill(g);
         }

@@ -18,7 +18,7 @@ namespace Cosmobot.Host
         static Planet s_planet, s_bursting, s_bumper;
         static Ship s_ship;
         static GameObject s_coin, s_gift, s_barrel, s_recharger, s_charge, s_daily;
-        static BaseEnemy s_pike, s_laser, s_moving, s_propulsorMob;
+        static BaseEnemy s_pike, s_laser, s_moving, s_propulsorMob, s_slidingPike;
         static List<PatternInfo> s_patterns;
         static PatternInfo s_shipPattern, s_powerUpPattern, s_meteorPattern, s_creditPattern, s_tutoPattern, s_tutoPowerPattern;
         static List<Skin> s_skins;
@@ -70,7 +70,7 @@ namespace Cosmobot.Host
             {
                 s_stats = Stats();
                 s_skins = new List<Skin>();
-                string[] products = { "", Purchaser.s_skinAstrobot, Purchaser.s_skinLicornobot, Purchaser.s_skinXelobot, Purchaser.s_skinIopBot, Purchaser.s_noxineBot, "LootSkin001", "CalendarSkin001" };
+                string[] products = { "", Purchaser.s_skinAstrobot, Purchaser.s_skinLicornobot, Purchaser.s_skinXelobot, Purchaser.s_skinIopBot, Purchaser.s_noxineBot, "LootSkin006", "CalendarSkin001" };
                 for (int i = 0; i < products.Length; i++)
                 {
                     var skin = SkinPrefab(i, products[i]);
@@ -357,6 +357,11 @@ namespace Cosmobot.Host
             propulsor.Speed = 3;
             propulsor.VerticalSpeed = 0;
             s_propulsorMob = propulsor;
+            var sliding = Enemy<Pike>("SlidingPike", KillReason.MOB).gameObject.AddComponent<MovingHComponent>();
+            sliding.MaxXDist = 6;
+            sliding.Speed = 3;
+            sliding.VerticalSpeed = 0;
+            s_slidingPike = sliding.GetComponent<Pike>();
         }
 
         // The window that presents a new power-up; its clips close it and start the power-up.
@@ -445,6 +450,9 @@ namespace Cosmobot.Host
                 Column("Fuel2", 2, BonusType.FUEL).Item(0, 1.5f * Step, 2).Item(0, 2.5f * Step, 2).Item(0, 3.5f * Step, 2).Mob(6, 2.5f * Step, 3).Info,
                 Column("Gift", 0, BonusType.POWERUP).Item(0, 2.5f * Step, 1).Info,
                 Column("Lootbox", 0, BonusType.LOOTBOX).Item(0, 2.5f * Step, 5).Info,
+                // A laser between two mobs beside the way, a pike sliding across it, and the reactor's recharger and charges on it.
+                Column("Reactor", 1).Mob(6, 1.5f * Step, 1, 0, 2).Mob(6, 3 * Step, 1, 1, 2).Mob(0, 2.5f * Step, 4)
+                    .Item(0, 1.5f * Step, 3).Item(0, 2.5f * Step - 3, 4).Item(0, 3.5f * Step, 4).Info,
             };
             foreach (PowerUpType t in new[] { PowerUpType.Magnetor, PowerUpType.Destructor, PowerUpType.Propulsor, PowerUpType.Meteor, PowerUpType.esquivator, PowerUpType.invador, PowerUpType.Eclator })
                 s_patterns.Add(Column("Power" + t, 0, BonusType.NONE, t).Coins(-4, Step, 3 * Step, 5, 1).Mob(5, 2 * Step, 0).Info);

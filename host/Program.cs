@@ -54,11 +54,13 @@ namespace Cosmobot.Host
         }
 
         /// A touch on the active Button (or Toggle) whose GameObject has this name, as the EventSystem would pass
-        /// it on: not through a CanvasGroup that blocks it; false when there is none.
-        public bool Click(string name)
+        /// it on: not through a CanvasGroup that blocks it; the last one of that name, or the n-th (1 = first);
+        /// false when there is none.
+        public bool Click(string name, int n = 0)
         {
-            var target = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
-                .Select(g => g.GetComponent<Selectable>()).LastOrDefault(b => b != null && b.isActiveAndEnabled && b.interactable && Reachable(b.transform));
+            var targets = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
+                .Select(g => g.GetComponent<Selectable>()).Where(b => b != null && b.isActiveAndEnabled && b.interactable && Reachable(b.transform)).ToList();
+            var target = n == 0 ? targets.LastOrDefault() : targets.ElementAtOrDefault(n - 1);
             if (target == null) return false;
             try
             {
@@ -72,20 +74,29 @@ namespace Cosmobot.Host
 
         static bool Reachable(Transform t)
         {
+            return Groups(t).All(g => g.interactable && g.blocksRaycasts);
+        }
+
+        static System.Collections.Generic.IEnumerable<CanvasGroup> Groups(Transform t)
+        {
             for (; t != null; t = t.parent)
             {
                 var group = t.GetComponent<CanvasGroup>();
-                if (group != null && (!group.interactable || !group.blocksRaycasts)) return false;
+                if (group != null) yield return group;
             }
-            return true;
         }
 
-        /// The loaded scenes, then every active Text as its GameObject's name and its text.
+        /// The loaded scenes, the sound events playing (with their parameters) and the muted buses, then every
+        /// active Text that no faded canvas group (alpha 0) hides, as its GameObject's name and its text.
         public string Screen()
         {
             var w = new StringWriter();
             w.WriteLine("scenes: " + string.Join(", ", Engine.LoadedScenes));
-            foreach (var text in Engine.LiveObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Text>()).Where(t => t != null && t.enabled))
+            w.WriteLine("audio: " + string.Join(", ", FMODUnity.RuntimeManager.Instances.Where(e => e.Playing)
+                .Select(e => e.Path + string.Concat(e.Parameters.Select(p => " " + p.Key + "=" + p.Value.ToString(System.Globalization.CultureInfo.InvariantCulture)))))
+                + "; muted: " + string.Join(", ", FMODUnity.RuntimeManager.MutedBuses));
+            foreach (var text in Engine.LiveObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Text>())
+                .Where(t => t != null && t.enabled && Groups(t.transform).All(g => g.alpha > 0)))
                 w.WriteLine(text.name + ": " + text.text);
             return w.ToString();
         }
@@ -107,11 +118,16 @@ namespace Cosmobot.Host
                     return true;
                 case "tap": Tap(); return true;
                 case "click":
-                    if (parts.Length < 2 || !Click(parts[1])) output.WriteLine("no active button named " + (parts.Length < 2 ? "''" : parts[1]));
+                    var name = parts.Length < 2 ? new string[0] : parts[1].Split(' ');
+                    int n = 0;
+                    if (name.Length == 0 || name.Length > 2 || name.Length == 2 && (!int.TryParse(name[1], out n) || n < 1) || !Click(name[0], n))
+                        output.WriteLine("no active button named " + (parts.Length < 2 ? "''" : parts[1]));
                     return true;
+                case "pause": Engine.ApplicationPause(true); return true;
+                case "resume": Engine.ApplicationPause(false); return true;
                 case "screen": output.Write(Screen()); return true;
                 case "quit": Quit(); return false;
-                default: output.WriteLine("unknown command: " + line.Trim() + " (wait S, tap, click NAME, screen, quit)"); return true;
+                default: output.WriteLine("unknown command: " + line.Trim() + " (wait S, tap, click NAME [N], pause, resume, screen, quit)"); return true;
             }
         }
     }

@@ -5,7 +5,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using GooglePlayGames;
 using Unity.Notifications.Android;
 using UnityEngine;
-using UnityStub;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -40,6 +39,8 @@ namespace Cosmobot.Tests
             run.Game.Tap();
         }
 
+        static bool Daily() { return Object.FindObjectOfType<LevelControler>().State == LevelState.DailyChallenge; }
+
         static string Patterns()
         {
             return string.Join(",", Object.FindObjectsOfType<PatternInfo>().OrderBy(p => p.transform.position.y).Select(p => p.name));
@@ -70,7 +71,6 @@ namespace Cosmobot.Tests
             var run = Launch("BotCount", 2, "BestWave", 2);
             Assert.True(run.Game.Click("Daily"));
             int total = run.Player.DailyCollectibleTotalCount;
-            Assert.Contains("CountText: 0/" + total, run.Screen());
             Assert.True(run.TakeOff());
             // Where the day's collectibles lie depends on the date.
             while (run.Player.DailyCollectibleCount == 0) Assert.True(run.JumpToNextPlanet());
@@ -98,7 +98,7 @@ namespace Cosmobot.Tests
             JumpIntoSpace(run);
             Assert.True(run.WaitFor(() => run.Game.Click("RestartDaily"), 12));
             run.Boot();
-            Assert.Contains("CountText: 0/", run.Screen());
+            Assert.True(Daily());
             Assert.True(run.TakeOff());
             Assert.Equal(patterns, Patterns());
         }
@@ -120,12 +120,12 @@ namespace Cosmobot.Tests
                 clock();
                 Assert.True(run.Game.Click("Daily"));
                 Assert.Contains("PopupMessage: Daily challenge unavailable", run.Screen());
-                Assert.DoesNotContain("\nCountText", run.Screen());
+                Assert.False(Daily());
                 Assert.True(run.Game.Click("PopupValidate"));
             }
             File.WriteAllText(source, DateTime.UtcNow.ToString("o"));
             Assert.True(run.Game.Click("Daily"));
-            Assert.Contains("CountText: 0/", run.Screen());
+            Assert.True(Daily());
         }
 
         [Fact]
@@ -134,21 +134,21 @@ namespace Cosmobot.Tests
             AndroidNotificationCenter.Scheduled.Clear();
             var run = Launch("BotCount", 2, "StoryProgression", 1, "BestWave", 1);
             ObscuredPrefs.SetString("lootDaily", DateTime.Now.AddMinutes(-1).ToString());
-            Engine.ApplicationPause(true);
+            run.Game.Command("pause", TextWriter.Null);
             Assert.Empty(AndroidNotificationCenter.Scheduled);
-            Engine.ApplicationPause(false);
+            run.Game.Command("resume", TextWriter.Null);
 
             string loot = DateTime.Now.AddMinutes(30).ToString();
             ObscuredPrefs.SetString("lootDaily", loot);
             ObscuredPrefs.SetInt("BestWave", 2);
-            Engine.ApplicationPause(true);
+            run.Game.Command("pause", TextWriter.Null);
             var sent = AndroidNotificationCenter.Scheduled;
             Assert.Equal(new[] { "Your free lootbox is ready!", "A new daily challenge is waiting for you!" }, sent.Select(n => n.Text));
             Assert.Equal(DateTime.Parse(loot), sent[0].FireTime);
             DateTime nextDay = DateTime.UtcNow.AddHours(-7).Date.AddDays(1).AddHours(7);
             Assert.True(Math.Abs((sent[1].FireTime.ToUniversalTime() - nextDay).TotalSeconds) < 5);
 
-            Engine.ApplicationPause(false);
+            run.Game.Command("resume", TextWriter.Null);
             Assert.Empty(AndroidNotificationCenter.Scheduled);
             run.Game.Quit();
             Assert.Equal(2, AndroidNotificationCenter.Scheduled.Count);

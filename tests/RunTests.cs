@@ -238,9 +238,10 @@ public class RunTests
     [Fact]
     public void PauseResumesAndRestartsOnlyOnceConfirmed()
     {
-        Level();
+        Level("StoryProgression", 3);
         Ok(TakeOff());
         Ok(Click("Pause") && Time.timeScale == 0 && Shows("BotCountText: bot :0001"));
+        Ok(Sees("ChallengeReward0: +", 1) && Shows("ChallengeReward2: +"));
         Ok(Click("Resume"));
         Wait(0.5f);
         Assert.Equal(1, Time.timeScale);

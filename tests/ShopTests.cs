@@ -127,9 +127,10 @@ namespace Cosmobot.Tests
         [Fact]
         public void SkinsBrowseEquipNewMarkerAndLockedSkinsStayLocked()
         {
-            var run = Launch(2, 0, () => { ObscuredPrefs.SetBool("LootSkin001", true); ObscuredPrefs.SetString("NewSkins", "LootSkin001"); });
+            var run = Launch(2, 0, () => { ObscuredPrefs.SetBool("LootSkin006", true); ObscuredPrefs.SetString("NewSkins", "LootSkin006"); });
             Assert.Contains("NewSkins: NEW", run.Screen());
             Click(run, "SkinsOpen");
+            run.Game.Wait(0.2f);
             Assert.Contains("NewSkin: NEW", run.Screen());
             ClickSkin(run, 6);
             Assert.DoesNotContain("NewSkin: NEW", run.Screen());
@@ -181,8 +182,13 @@ namespace Cosmobot.Tests
             finally { Environment.SetEnvironmentVariable("COSMOBOT_TIME_SOURCE", null); }
             Assert.Contains("PopupMessage: Free lootbox unavailable", run.Screen());
             Assert.Null(Object.FindObjectOfType<LootboxPanel>());
+            // The table's rare skin drawn for sure: its card names the skin that the box unlocks.
+            LootboxManager.instance.Content.Content.Find(c => c.Type == Lootbox_lootType.SKIN).Weight = 1000;
             Click(run, "PopupValidate", "DailyBoxOpen");
             OpenBox(run, "PopupAdValidate");
+            Assert.True(PurchaseSaver.HasSkin("LootSkin006"));
+            int card = Enumerable.Range(0, 4).Single(i => Text("LootTitle" + i) == "LOOTBOX_SKIN");
+            Assert.Equal(TranslationBase.Instance.GetTranslationFor("SKIN006"), Text("LootValue" + card));
             OpenBox(run, null);
             OpenBox(run, null);
             Assert.True(run.WaitFor(() => Object.FindObjectOfType<SplashCanvas>() != null, 3));
