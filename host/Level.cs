@@ -475,7 +475,14 @@ namespace Cosmobot.Host
             Build.Button("Leaderboards", d, boards.gameObject, "SetActive", true).onClick.AddPersistentListener(boards, "ClicFriends");
             g.Challenge = Engine.Asset(ChallengePanelPrefab);
             g.LootPanelPrefab = LootPanelPrefab();
-            g.CardRoot = Build.Go("CardRoot", g.transform);
+            // The calendar skin's card; the locker over it closes it once the card is revealed.
+            g.CardRoot = Rect("CardRoot", g.transform).gameObject;
+            g.Card = new Build.Filler().Fill(Card("Card", g.CardRoot.transform));
+            g.CardTitle = Build.Text("CardTitle", g.Card.transform);
+            g.SkinVisual = Build.Add<Image>("SkinVisual", g.Card.transform);
+            g.EyeSkinCard = Build.Add<Image>("EyeSkinCard", g.SkinVisual.transform);
+            g.CardLocker = Build.Add<Image>("CardLocker", g.CardRoot.transform);
+            ClickOn(g.CardLocker, g, "OnCloseCard");
             var calendar = Build.Go("Calendar", d).AddComponent<CalendarController>();
             // The gold bot on the 25th of every month of 2026 and 2027; a day of the current month shows its skin.
             calendar.SkinDates = new List<string>();

@@ -24,13 +24,22 @@ namespace Cosmobot.Host
             return page;
         }
 
-        static void Tab(ShopTabRoot tabs, ShopPanel page, string name)
+        static Button Tab(ShopTabRoot tabs, ShopPanel page, string name)
         {
             var tab = Rect("Tab" + name, tabs.transform).gameObject.AddComponent<ShopTabButton>();
             tab.PanelToActivate = page;
             tab.Title = name.ToUpper();
             tab.Visual = tab.gameObject.AddComponent<Image>();
-            ClickOn(tab, tab, "OnClic");
+            return ClickOn(tab, tab, "OnClic");
+        }
+
+        /// A lootbox card that turns and scales in 0.2 s.
+        static LootboxCard Card(string name, Transform parent)
+        {
+            var card = Rect(name, parent).gameObject.AddComponent<LootboxCard>();
+            card.revealRotationCurve = card.revealScaleCurve = AnimationCurve.Linear(0, 0, 1, 1);
+            card.revealRotationDuration = card.revealScaleDuration = card.closeScaleDuration = 0.2f;
+            return card;
         }
 
         static void ShopUI(CameraRoot cam, Build.Filler filler)
@@ -133,9 +142,7 @@ namespace Cosmobot.Host
                 panel.Lootbox.CardRoot = Rect("Cards", panel.Lootbox.transform).gameObject;
                 for (int i = 0; i < 6; i++)
                 {
-                    var card = Rect("LootCard" + i, panel.Lootbox.CardRoot.transform).gameObject.AddComponent<LootboxCard>();
-                    card.revealRotationCurve = card.revealScaleCurve = AnimationCurve.Linear(0, 0, 1, 1);
-                    card.revealRotationDuration = card.revealScaleDuration = card.closeScaleDuration = 0.2f;
+                    var card = Card("LootCard" + i, panel.Lootbox.CardRoot.transform);
                     card.Title = Build.Text("LootTitle" + i, card.transform);
                     card.Desc = Build.Text("LootValue" + i, card.transform);
                     new Build.Filler().Fill(card);
@@ -157,8 +164,6 @@ namespace Cosmobot.Host
             Build.Button("SkinsClose", r, skins, "Close");
             var recap = skins.RecapView = Rect("Recap", r).gameObject.AddComponent<SkinRecapView>();
             recap.BuyButton = Build.Button("SkinBuy", recap.transform, recap, "OnBuy");
-            Build.Button("SkinEquip", recap.transform, recap, "OnSkinSelected");
-            Build.Button("EyeEquip", recap.transform, recap, "OnEyeSelect");
             skins.TabRoot = Rect("SkinTabs", r).gameObject.AddComponent<ShopTabRoot>();
             skins.PanelRoot = Rect("SkinPages", r).gameObject.AddComponent<ShopPanelRoot>();
             var skinPage = skins.SkinPanelView = Page<SkinPanelView>("SkinList", skins.PanelRoot.transform, ShopPageType.SKIN);
@@ -177,8 +182,8 @@ namespace Cosmobot.Host
             eyePage.gameObject.AddComponent<ScrollRect>().content = eyes;
             eyePage.ViewPrefab = Rect("EyeItem", eyes).gameObject.AddComponent<EyeUIView>();
             ClickOn(eyePage.ViewPrefab, eyePage.ViewPrefab, "OnClic", false);
-            Tab(skins.TabRoot, skinPage, "Skins");
-            Tab(skins.TabRoot, eyePage, "Eyes");
+            Tab(skins.TabRoot, skinPage, "Skins").onClick.AddPersistentListener(recap, "OnSkinSelected");
+            Tab(skins.TabRoot, eyePage, "Eyes").onClick.AddPersistentListener(recap, "OnEyeSelect");
             var open = Rect("SkinsOpenRoot", cam.Splash.transform).gameObject.AddComponent<SkinOpenButton>();
             open.Panel = skins;
             open.Pastille = Build.Text("NewSkins", open.transform, "NEW").gameObject;

@@ -347,7 +347,11 @@ namespace Cosmobot.Host
             laser.LaserTrigger.AddComponent<LineRenderer>();
             var beam = laser.LaserTrigger.AddComponent<LaserCollider>();
             beam.Parent = laser;
-            Circle(laser.LaserTrigger, 0.3f, true);
+            // A thin box along the beam: LaserMob.Build stretches it to the other mob and turns its -y towards it.
+            var box = laser.LaserTrigger.AddComponent<BoxCollider2D>();
+            box.size = new Vector2(0.3f, 1);
+            box.offset = new Vector2(0, -0.5f);
+            box.isTrigger = true;
             var moving = Enemy<MobMoving>("MovingMob", KillReason.MOBMOVE);
             moving.Speed = 0.4f;
             moving.Reactors = new List<GameObject> { Go("ReactorLeft", moving.transform, -1, 0), Go("ReactorRight", moving.transform, 1, 0) };

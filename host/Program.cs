@@ -54,12 +54,14 @@ namespace Cosmobot.Host
         }
 
         /// A touch on the active Button (or Toggle) whose GameObject has this name, as the EventSystem would pass
-        /// it on: not through a CanvasGroup that blocks it; the last one of that name, or the n-th (1 = first);
+        /// it on: not through a CanvasGroup that blocks it, nor to one whose graphic takes no raycasts; the last
+        /// one of that name, or the n-th (1 = first);
         /// false when there is none.
         public bool Click(string name, int n = 0)
         {
             var targets = Engine.LiveObjects().Where(g => g.activeInHierarchy && g.name == name)
-                .Select(g => g.GetComponent<Selectable>()).Where(b => b != null && b.isActiveAndEnabled && b.interactable && Reachable(b.transform)).ToList();
+                .Select(g => g.GetComponent<Selectable>()).Where(b => b != null && b.isActiveAndEnabled && b.interactable && Reachable(b.transform)
+                    && b.GetComponent<Graphic>()?.raycastTarget != false).ToList();
             var target = n == 0 ? targets.LastOrDefault() : targets.ElementAtOrDefault(n - 1);
             if (target == null) return false;
             try

@@ -127,7 +127,7 @@ namespace Cosmobot.Tests
         [Fact]
         public void SkinsBrowseEquipNewMarkerAndLockedSkinsStayLocked()
         {
-            var run = Launch(2, 0, () => { ObscuredPrefs.SetBool("LootSkin006", true); ObscuredPrefs.SetString("NewSkins", "LootSkin006"); });
+            var run = Launch(2, 0, () => { ObscuredPrefs.SetBool("LootSkin006", true); ObscuredPrefs.SetString("NewSkins", "LootSkin006"); ObscuredPrefs.SetBool("Eyes_001", true); });
             Assert.Contains("NewSkins: NEW", run.Screen());
             Click(run, "SkinsOpen");
             run.Game.Wait(0.2f);
@@ -144,6 +144,12 @@ namespace Cosmobot.Tests
             ClickSkin(run, 7);
             Assert.Equal("In lootboxes", Text("PriceLabel"));
             Assert.False(run.Game.Click("SkinBuy"));
+            Assert.Equal(6, ObscuredPrefs.GetInt("SkinID"));
+            // The eyes tab turns the recap to eyes: the owned eye is equipped, the skin stays.
+            Click(run, "TabEyes");
+            Assert.True(run.Game.Click("EyeItem(Clone)", 2));
+            Click(run, "SkinBuy");
+            Assert.Equal(1, ObscuredPrefs.GetInt("EyeID"));
             Assert.Equal(6, ObscuredPrefs.GetInt("SkinID"));
             Click(run, "SkinsClose");
             Assert.Equal(6, run.Player.GetComponentInChildren<Skin>().ID);

@@ -1,6 +1,7 @@
 // Stand-in for Unity's 2D physics (Unity engine), simple: Rigidbody2D integrates velocity, drag and forces;
-// circle colliders are checked for overlap each fixed step and send OnTriggerEnter2D/Stay2D/Exit2D and
-// OnCollisionEnter2D/Exit2D to the scripts of both objects (no collision response); RaycastAll against circles.
+// circle colliders, and boxes against circles, are checked for overlap each fixed step and send
+// OnTriggerEnter2D/Stay2D/Exit2D and OnCollisionEnter2D/Exit2D to the scripts of both objects (no collision
+// response); RaycastAll against circles.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,20 @@ namespace UnityEngine
         internal override float WorldRadius
         {
             get { var s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y)); }
+        }
+    }
+
+    // A rectangle of its size around its offset, turned and scaled with its transform.
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        // The rectangle's point nearest to p (p itself when inside).
+        internal Vector2 Closest(Vector2 p)
+        {
+            Vector2 s = transform.lossyScale, right = transform.rotation * Vector3.right, up = transform.rotation * Vector3.up, d = p - WorldCenter;
+            float halfX = size.x * Mathf.Abs(s.x) / 2f, halfY = size.y * Mathf.Abs(s.y) / 2f;
+            return WorldCenter + right * Mathf.Clamp(Vector2.Dot(d, right), -halfX, halfX) + up * Mathf.Clamp(Vector2.Dot(d, up), -halfY, halfY);
         }
     }
 
@@ -93,13 +108,17 @@ namespace UnityEngine
             var bodies = colliders.Select(c => c.attachedRigidbody).ToList();
             var centers = colliders.Select(c => c.WorldCenter).ToList();
             var radii = colliders.Select(c => c.WorldRadius).ToList();
+            var boxes = colliders.Select(c => c as BoxCollider2D).ToList();
             var now = new HashSet<Tuple<Collider2D, Collider2D>>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     if (ReferenceEquals(bodies[i], bodies[j])) continue;
-                    if ((centers[i] - centers[j]).magnitude > radii[i] + radii[j]) continue;
+                    bool touching = boxes[i] == null && boxes[j] == null ? (centers[i] - centers[j]).magnitude <= radii[i] + radii[j]
+                        : boxes[i] == null ? (boxes[j].Closest(centers[i]) - centers[i]).magnitude <= radii[i]
+                        : boxes[j] == null && (boxes[i].Closest(centers[j]) - centers[j]).magnitude <= radii[j];
+                    if (!touching) continue;
                     var key = Tuple.Create(a, b);
                     now.Add(key);
                     bool trigger = a.isTrigger || b.isTrigger;
@@ -135,7 +154,7 @@ namespace UnityEngine
         {
             var dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
-            foreach (var c in LiveColliders())
+            foreach (var c in LiveColliders().OfType<CircleCollider2D>())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Vector2 toCenter = c.WorldCenter - origin;
