@@ -46,6 +46,7 @@ public class BasePowerUP : MonoBehaviour
       {
             m_timerEvent = FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_PowerUp_Timer_01");
             m_timerEvent.start();
+            m_timerEvent.release();
             m_isStarted = true;
       }
 

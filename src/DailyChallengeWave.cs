@@ -44,7 +44,7 @@ public class DailyChallengeWave
 
         var tmp_bonusByPatternID = new List<BonusType>();
 
-        var collectibleCount = (int)(minCollectible + (r.NextDouble() * (maxCollectible - minCollectible)));
+        var collectibleCount = Mathf.Min(patternRange, (int)(minCollectible + (r.NextDouble() * (maxCollectible - minCollectible))));
         var emptyCount = patternRange - collectibleCount;
 
         for (int i = 0; i < emptyCount; i++)

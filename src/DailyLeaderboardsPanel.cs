@@ -73,12 +73,12 @@ public class DailyLeaderboardsPanel : MonoBehaviour
 
     private void RefreshLeaderboard( UnityEngine.SocialPlatforms.UserScope userScope )
     {
+        _currentUserScope = userScope;
         if ( _loading )
             return;
 
         // Reset the list while loading
         _loading = true;
-        _currentUserScope = userScope;
         Leaderboard.text  = "Loading...";
 
         GooglePlayGames.PlayGamesPlatform.Instance.LoadScores(
@@ -89,6 +89,11 @@ public class DailyLeaderboardsPanel : MonoBehaviour
                 GooglePlayGames.BasicApi.LeaderboardTimeSpan.Daily,
                 (data) => {
                     _loading = false;
+                    if ( userScope != _currentUserScope )
+                    {
+                        RefreshLeaderboard( _currentUserScope );
+                        return;
+                    }
                     LoadUsersAndDisplay (data);
                 } );
     }

@@ -18,6 +18,7 @@ public class DialogueRoot : MonoBehaviour
     private int m_curentDialogueID;
     private CanvasGroup m_group;
     private bool m_closing;
+    private bool m_passing;
 
     public void Awake()
     {
@@ -63,6 +64,8 @@ public class DialogueRoot : MonoBehaviour
 
     public void OnPassDialogue()
     {
+        if (m_passing)
+            return;
         StartCoroutine(PassDialogue());
         TweenScale.AddTween(ButtonObj, Vector3.one * 0.75f, Vector3.one, 0.2f).UnscaledTime = true;
     }
@@ -72,8 +75,10 @@ public class DialogueRoot : MonoBehaviour
         if (m_curentDialogueID >= 0)
         {
             // alpha out
+            m_passing = true;
             TweenAlpha.AddTween(Dialogue.gameObject, 1, 0, 0.3f).UnscaledTime = true;
             yield return new WaitForSecondsRealtime(0.3f);
+            m_passing = false;
         }
         m_curentDialogueID++;
         if (m_curentDialogueID < m_dialogueCountPerWave[m_curentWaveID])

@@ -20,7 +20,7 @@ public class EyeRoot : MonoBehaviour
                     owned.Add(i);
                 }
             }
-            eyeID = owned[(int)(Random.value * owned.Count)];
+            eyeID = owned[Random.Range(0, owned.Count)];
         }
 
         Renderer.sprite = Eyes[eyeID];

@@ -352,6 +352,7 @@ public class GameOverView : MonoBehaviour
                 yield return new WaitForSeconds(1 / 60.0f);
             }
             xpSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+            xpSound.release();
             MeterProgression.text = PlanetTools.GetReadableInt((run)) + " m";
         }
         else
@@ -388,6 +389,7 @@ public class GameOverView : MonoBehaviour
             }
 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText.text = PlanetTools.GetReadableInt((goldRun));
             
             int localTotalGold = player.Charac.CurrentGold - (PurchaseSaver.HasGoldBoot() ? goldRun : 0);
@@ -413,6 +415,7 @@ public class GameOverView : MonoBehaviour
             }
 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText.text = PlanetTools.GetReadableInt(goldRun * 2);
 
             CoinTotalText.text = PlanetTools.GetReadableInt(totalgold);
@@ -465,7 +468,7 @@ public class GameOverView : MonoBehaviour
     {
         int botCount = ObscuredPrefs.GetInt("BotCount", 0);
         if (botCount == 1)
-            DeathReason.text = "TUTO_UPGRADE";
+            DeathReason_Daily.text = "TUTO_UPGRADE";
 
         float maxScale = 1;
         if (PlanetTools.IsIphoneX())
@@ -496,9 +499,10 @@ public class GameOverView : MonoBehaviour
             }
 
             coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
             coinRunText_Daily.text = PlanetTools.GetReadableInt((goldRun));
 
-            CoinTotalText.text = PlanetTools.GetReadableInt((goldRun));
+            CoinTotalText_Daily.text = PlanetTools.GetReadableInt((totalgold));
             
             if (!m_skiped)
                 yield return new WaitForSeconds(0.25f);
@@ -535,6 +539,8 @@ public class GameOverView : MonoBehaviour
 
                 yield return new WaitForSeconds(1 / 60.0f);
             }
+            coinSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            coinSound.release();
 
             if (player.DailyCollectibleCount >= (collectibleCount / 2))
             {

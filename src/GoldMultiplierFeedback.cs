@@ -10,6 +10,7 @@ public class GoldMultiplierFeedback : MonoBehaviour
     public Image Fader;
     public Image Visual;
     private Vector3 m_initialPosition = Vector3.zero;
+    private bool m_initialised;
 
     // ------------------------------------------------------------------------
     // Unity callbacks
@@ -28,6 +29,7 @@ public class GoldMultiplierFeedback : MonoBehaviour
         Fader.color = new Color(0.0f, 0.0f, 0.0f, 0.0f);
         Visual.transform.localScale = Vector3.zero;
         this.m_initialPosition = Visual.transform.localPosition;
+        this.m_initialised = true;
     }
 
     // ------------------------------------------------------------------------
@@ -35,7 +37,7 @@ public class GoldMultiplierFeedback : MonoBehaviour
     // ------------------------------------------------------------------------
     public IEnumerator PlayAnimation()
     {
-        if (this.m_initialPosition == Vector3.zero)
+        if (!this.m_initialised)
         {
             this.Initialise();
         }

@@ -136,9 +136,9 @@ public class HyperJumpAsteroidManager : MonoBehaviour
 	            goldList.Add(i);
 	        }
 
-	        for (int i = 0; i < goldCount; i++)
+	        for (int i = 0; i < goldCount && goldList.Count > 0; i++)
 	        {
-	            goldList.RemoveAt((int)(Random.value*goldList.Count));
+	            goldList.RemoveAt(Random.Range(0, goldList.Count));
 	        }
 
 	        for (int i = 0; i < GetSquareCount(); i++)

@@ -60,7 +60,7 @@ public class HyperjumpMeteor : MonoBehaviour
 
     public void Update()
     {
-        transform.position = transform.position + Speed;
+        transform.position = transform.position + Speed * Time.deltaTime;
 
         if (m_IsEnter)
         {

@@ -54,6 +54,7 @@ public class HyperjumpRoot : MonoBehaviour
     #region Edit
     public void StartHyperJump()
     {
+        BG_Front.transform.localPosition = new Vector3(0, 0, 3);
         gameObject.SetActive(true);
         StartCoroutine(FadeInCoroutine(m_hyperJumpMaterialAlpha, m_hyperJumpMaterialOpaque, m_hyperJumpSprite));
     }
@@ -67,6 +68,7 @@ public class HyperjumpRoot : MonoBehaviour
 
     public void StartBossJump()
     {
+        BG_Front.transform.localPosition = new Vector3(0, 0, 3);
         gameObject.SetActive(true);
         StartCoroutine(FadeInCoroutine(m_bossJumpMaterialAlpha, m_bossJumpMaterialOpaque, m_bonusJumpSprite));
     }

@@ -44,6 +44,8 @@ public class Invador : BasePowerUP
                   return;
 
             m_pressed = false;
+            if (m_curentBullet == null)
+                  return;
 
             m_curentBullet.ThrowBullet();
             m_bullets.Add(m_curentBullet);

@@ -244,9 +244,10 @@ public class ItemConsumeUI : MonoBehaviour
         if (m_itemSound.isValid())
         {
             m_itemSound.stop(STOP_MODE.IMMEDIATE);
+            m_itemSound.release();
         }
         
-        if (m_curentItem == ItemConsumeType.BONUS_SHIELD)
+        if (!m_shopMode && m_curentItem == ItemConsumeType.BONUS_SHIELD)
         {
             RuntimeManager.PlayOneShot("event:/SD/Bot/SFX_Bot_Shield_Disparition_01");
         }

@@ -729,6 +729,8 @@ public class LevelControler : MonoBehaviour
 
     public void Update()
     {
+        if (m_patterns == null) return;
+
         float minHeight = 0;
 
         for (int i = 0; i < m_patterns.Count; i++)

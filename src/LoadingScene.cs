@@ -40,8 +40,7 @@ public class LoadingScene : MonoBehaviour
 
     public void LoadScene(string sceneName, string loadText = "UI_LOADING")
     {
-        var rand = Random.value;
-        var id = (int)(rand * Datas.Count);
+        var id = Random.Range(0, Datas.Count);
 
         Illu.sprite = Datas[id].Illu;
         Desc.text = Datas[id].Description;
@@ -69,6 +68,7 @@ public class LoadingScene : MonoBehaviour
         TweenAlpha.AddTween(Group.gameObject, 1f, 0f, 0.3f).UnscaledTime = true;
         yield return new WaitForSecondsRealtime(0.3f);
         Group.blocksRaycasts = false;
+        this.CancelInvoke("TurnIndicator");
         yield break;
     }
 }

@@ -79,10 +79,6 @@ public class LootboxUI : MonoBehaviour
                 availlable.Add(Lootbox_lootType.DRINK);
                 availlable.Add(Lootbox_lootType.FUEL);
                 availlable.Add(Lootbox_lootType.SHIELD);
-                if (availlable.Count == 0)
-                {
-                    availlable.Add(Lootbox_lootType.GOLD);
-                }
             }
 
             if ((i < (box.RandomITemCount + box.ForcedItemCount)) && (i >= (box.ForcedItemCount)))
@@ -122,6 +118,10 @@ public class LootboxUI : MonoBehaviour
             foreach (Lootbox_lootType type in forbiddenTypes)
             {
                 availlable.Remove(type);
+            }
+            if (availlable.Count == 0)
+            {
+                availlable.Add(Lootbox_lootType.GOLD);
             }
 
             LootboxCard card = m_cards[cardRandomID[i]];

@@ -61,8 +61,11 @@ public class OptionUICanvas : MonoBehaviour
 
     private void OnLevelDebugChange(string arg0)
     {
-        int wave = int.Parse(arg0);
-        FindObjectOfType<LevelControler>().GoToSpecificWorld = wave;
+        int wave;
+        if (int.TryParse(arg0, out wave))
+        {
+            FindObjectOfType<LevelControler>().GoToSpecificWorld = wave;
+        }
     }
 
     public void Open()

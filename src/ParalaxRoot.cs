@@ -37,7 +37,7 @@ public class ParalaxRoot : MonoBehaviour {
 		m_initialPosition = transform.position;
 		m_renderers = GetComponentsInChildren<SpriteRenderer>().ToList();
 	    m_rendererPosition = new List<Vector3>();
-        m_renderers.Sort((t1, t2) => t1.transform.position.x < t2.transform.position.x ? -1 : 1);
+        m_renderers.Sort((t1, t2) => t1.transform.position.x.CompareTo(t2.transform.position.x));
         for (int i = 0; i < m_renderers.Count; i++)
         {
             m_rendererPosition.Add(m_renderers[i].transform.localPosition);

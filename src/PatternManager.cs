@@ -122,7 +122,7 @@ public class PatternManager : MonoBehaviour
             --difficulty;
         }
 
-        if (!this.m_conditionnalPatternDictionnary[bonus].ContainsKey(0))
+        if (!this.m_conditionnalPatternDictionnary[bonus].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + refDifficulty + " : " + bonus.ToString());
             return null;
@@ -153,7 +153,7 @@ public class PatternManager : MonoBehaviour
             --difficulty;
         }
 
-        if (!this.m_allPatternDictionnary[power].ContainsKey(0))
+        if (!this.m_allPatternDictionnary[power].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + refDifficulty + " : " + power.ToString());
             return null;
@@ -166,7 +166,7 @@ public class PatternManager : MonoBehaviour
         }
 
         var list = m_EligiblePatternDictionnary[power][difficulty];
-        var id = (int)(list.Count * UnityEngine.Random.value);
+        var id = UnityEngine.Random.Range(0, list.Count);
         var pattern = list[id];
         m_EligiblePatternDictionnary[power][difficulty].RemoveAt(id);
         return pattern;
@@ -190,7 +190,7 @@ public class PatternManager : MonoBehaviour
             --difficulty;
         }
 
-        if (!this.m_conditionnalPatternDictionnary[bonus].ContainsKey(0))
+        if (!this.m_conditionnalPatternDictionnary[bonus].ContainsKey(difficulty))
         {
             Debug.Log("NO Pattern for: " + refDifficulty + " : " + bonus.ToString());
             return null;
@@ -202,7 +202,7 @@ public class PatternManager : MonoBehaviour
         }
 
         var list = this.m_eligibleConditionnalPatternDictionnary[bonus][difficulty];
-        var id = (int)(list.Count * UnityEngine.Random.value);
+        var id = UnityEngine.Random.Range(0, list.Count);
         var pattern = list[id];
         this.m_eligibleConditionnalPatternDictionnary[bonus][difficulty].RemoveAt(id);
         return pattern;

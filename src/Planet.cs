@@ -96,8 +96,10 @@ public class Planet : MonoBehaviour, IJumperCollider
 			{
 				m_planetAnimator.SetTrigger("Collid");
 			}
+			m_ImpactSound.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
 			m_ImpactSound = FMODUnity.RuntimeManager.CreateInstance("event:/SD/Enemy/SFX_Enemy_PlanetBomb_Charge_01");
 			m_ImpactSound.start();
+			m_ImpactSound.release();
 		}
 	}
 

@@ -241,7 +241,7 @@ public class Player : MonoBehaviour
                 }
             }
 
-            key = unlockedSkins[(int)(Random.value * unlockedSkins.Count)];
+            key = unlockedSkins[Random.Range(0, unlockedSkins.Count)];
         }
 
         m_curentSkin = Instantiate(Resources.Load<Skin>("Skin/Skin"+ string.Format("{0:D3}", key)), transform);
@@ -547,7 +547,7 @@ public class Player : MonoBehaviour
                 (m_powerup as Esquivator).Switch(this);
             }
 
-            m_cameraRoot.SetTarget(transform, CameraTriggerType.Player, new Vector3((((m_powerup as Esquivator).OnLeft ? 1 : -6)), 12, 0), false);
+            m_cameraRoot.SetTarget(transform, CameraTriggerType.Player, new Vector3((((m_powerup as Esquivator).OnLeft ? 1 : -1) * 6), 12, 0), false);
             m_cameraRoot.SetPosition(transform.position + new Vector3((((m_powerup as Esquivator).OnLeft ? 1 : -1) * 6), 12, 0));
         }
         else if (Input.GetMouseButtonDown(0) && !IsUIClic() && m_nearestPlanets.Count > 0 && !m_lockInput)
@@ -648,7 +648,7 @@ public class Player : MonoBehaviour
     void GetNearestPlanet(Vector3 centerPosition, float margin = 30, bool checkRaycast = false)
     {
         m_nearestPlanets = new List<Planet>(m_level.GetAllPlanet());
-        m_nearestPlanets.Sort((t1, t2) => ((t1.transform.position - centerPosition).magnitude * 100.0f / (t1.DistanceWeigt * (t1 == m_planet ? 0.25f : 1))) >= ((t2.transform.position - centerPosition).magnitude * 100.0f / (t2.DistanceWeigt * (t2 == m_planet ? 0.25f : 1))) ? 1 : -1);
+        m_nearestPlanets.Sort((t1, t2) => ((t1.transform.position - centerPosition).magnitude * 100.0f / (t1.DistanceWeigt * (t1 == m_planet ? 0.25f : 1))).CompareTo((t2.transform.position - centerPosition).magnitude * 100.0f / (t2.DistanceWeigt * (t2 == m_planet ? 0.25f : 1))));
 
         for (int i = m_nearestPlanets.Count - 1; i >= 0; --i)
         {
@@ -840,6 +840,8 @@ public class Player : MonoBehaviour
 
         Instantiate(HyperJumpFeedback, FeetPosition.position, FeetPosition.rotation);
 
+        m_hyperFlyEvt.stop(STOP_MODE.ALLOWFADEOUT);
+        m_hyperFlyEvt.release();
         m_hyperFlyEvt = RuntimeManager.CreateInstance("event:/SD/Bot/SFX_Bot_HyperFly_01");
         m_hyperFlyEvt.start();
         _isWaitingForLaunch = false;
@@ -1069,8 +1071,6 @@ public class Player : MonoBehaviour
         {
             m_cameraRoot.SetTarget(transform, CameraTriggerType.Player, new Vector3(0, 8, 0), false);
         }
-
-        Instantiate(JumpFeedback, VisualRoot.position, VisualRoot.rotation);
 
         SetState(PlayerState.StartJump);
         m_startJumpTimer = NoGravityDuration;
@@ -1778,7 +1778,7 @@ public class Player : MonoBehaviour
             {
                 Vector3 randomNormalized =
                     new Vector3((Random.value - 0.5f), (Random.value - 0.5f), 0).normalized;
-                GivePieces(randomNormalized, false, true);
+                GivePiecesOffset(transform.position, randomNormalized, false, true);
             }
 
             yield return new WaitForSecondsRealtime(0.25f);

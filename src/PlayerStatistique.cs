@@ -149,6 +149,8 @@ public class PlayerStatistique : ScriptableObject
         int propulsorLevel = ObscuredPrefs.GetInt("PROPULSOR");
         int meteorLevel = ObscuredPrefs.GetInt("METEOR");
         int esquivatorLevel = ObscuredPrefs.GetInt("ESQUIVATOR");
+        int eclatorLevel = ObscuredPrefs.GetInt("ECLATOR");
+        int invadorLevel = ObscuredPrefs.GetInt("INVADOR");
 
         m_typeToInfo = new Dictionary<UpgradeButtonType, List<UpgradeInfo>>();
         m_typeToInfo.Add(UpgradeButtonType.REACTOR, ReactorPerLevel);
@@ -171,6 +173,8 @@ public class PlayerStatistique : ScriptableObject
         m_typeToLevel.Add(UpgradeButtonType.PROPULSOR, propulsorLevel);
         m_typeToLevel.Add(UpgradeButtonType.METEOR, meteorLevel);
         m_typeToLevel.Add(UpgradeButtonType.ESQUIVATOR, esquivatorLevel);
+        m_typeToLevel.Add(UpgradeButtonType.ECLATOR, eclatorLevel);
+        m_typeToLevel.Add(UpgradeButtonType.INVADOR, invadorLevel);
 
         LoadFuel();
         LoadStart();
@@ -256,6 +260,8 @@ public class PlayerStatistique : ScriptableObject
         SaveManager.SetInt("PROPULSOR", m_typeToLevel[UpgradeButtonType.PROPULSOR]);
         SaveManager.SetInt("METEOR", m_typeToLevel[UpgradeButtonType.METEOR]);
         SaveManager.SetInt("ESQUIVATOR", m_typeToLevel[UpgradeButtonType.ESQUIVATOR]);
+        SaveManager.SetInt("ECLATOR", m_typeToLevel[UpgradeButtonType.ECLATOR]);
+        SaveManager.SetInt("INVADOR", m_typeToLevel[UpgradeButtonType.INVADOR]);
     }
 
     public string GetIntSavedDatas()

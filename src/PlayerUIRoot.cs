@@ -48,6 +48,8 @@ public class PlayerUIRoot : MonoBehaviour
 
     private Player m_player = null;
 
+    private Coroutine m_meteorRoutine = null;
+
     public void Initialise(Player player, LevelState state)
     {
         Lootbox.gameObject.SetActive(false);
@@ -170,7 +172,11 @@ public class PlayerUIRoot : MonoBehaviour
         WarningRoot.SetActive(true);
         WarningRoot.GetComponent<CanvasGroup>().alpha = 0;
         TweenAlpha.AddTween(WarningRoot, 0, 1, 0.1f).UnscaledTime = true;
-        StartCoroutine(MeteorEnterRoutine());
+        if (m_meteorRoutine != null)
+        {
+            StopCoroutine(m_meteorRoutine);
+        }
+        m_meteorRoutine = StartCoroutine(MeteorEnterRoutine());
     }
 
     private IEnumerator MeteorEnterRoutine()

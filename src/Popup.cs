@@ -80,6 +80,11 @@ public class Popup : MonoBehaviour
             ValidateAddButton.GetComponentInChildren<Button>().interactable = false;
             ValidateAddButton.GetComponentInChildren<CanvasGroup>().alpha = 0.25f;  
         }
+        else
+        {
+            ValidateAddButton.GetComponentInChildren<Button>().interactable = true;
+            ValidateAddButton.GetComponentInChildren<CanvasGroup>().alpha = 1;
+        }
     }
 
 

@@ -119,6 +119,7 @@ public class SkinPanel : MonoBehaviour
         {
             return;
         }
+        m_isOpen = false;
 
         StartCanvas.SetActive(true);
         SkinPanelView.SetEnable(false);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-//Shakes its transform; shakes started together add up, each fading out over its own duration (unscaled time)
+//Shakes its transform; shakes started together add up, each fading out over its own duration (unscaled time, frozen while the game is paused)
 public class StackableShakeController : MonoBehaviour
 {
     //One entry per kind of shake, picked by Shake(index)
@@ -20,6 +20,9 @@ public class StackableShakeController : MonoBehaviour
 
     public void Update()
     {
+        if (TimeManager.instance.UnscaleTimeModifier == 0)
+            return;
+
         transform.localPosition -= m_offset;
         m_offset = Vector3.zero;
 

@@ -51,7 +51,7 @@ public class Wave
         }
 
         var pUpCount = DailyChallenge ? 0 : (int)(minPup + (UnityEngine.Random.value * (maxPup - minPup + 1)));
-        var gemCount = (int)(minFuel + UnityEngine.Random.value * (maxFuel - minFuel));
+        var gemCount = (int)(minFuel + UnityEngine.Random.value * (maxFuel - minFuel + 1));
         var emptyCount = patternRange - pUpCount - gemCount;
         for (int i = 0; i < emptyCount; i++)
         {

@@ -78,6 +78,8 @@ namespace Cosmobot.Tests
 
             JumpIntoSpace(run);
             Assert.True(run.WaitFor(() => run.Screen().Contains("DailyDeathReason"), 10));
+            Assert.True(run.Player.RunInformation.GetRunGold() > 0);
+            Assert.True(run.WaitFor(() => run.Screen().Contains("DailyTotalGold: " + PlanetTools.GetReadableInt(run.Player.Charac.CurrentGold) + "\n"), 3));
             Assert.Equal(DailyChallengeManager.GetUTC7Date().ToString("yyyyMMdd"), ObscuredPrefs.GetString("DailyDay"));
             int score = ObscuredPrefs.GetInt("DailyScore");
             Assert.True(score > 0);
@@ -101,6 +103,12 @@ namespace Cosmobot.Tests
             Assert.True(Daily());
             Assert.True(run.TakeOff());
             Assert.Equal(patterns, Patterns());
+            // The day's ship reached: the won game over counts the collectibles, its count sound stops.
+            int sounds = FMODUnity.RuntimeManager.Instances.Count;
+            Object.FindObjectOfType<LevelControler>().LandOnShip();
+            Assert.True(run.WaitFor(() => Object.FindObjectOfType<GameOverView>().Stars[0].activeSelf, 5));
+            run.Game.Wait(2);
+            Assert.DoesNotContain(FMODUnity.RuntimeManager.Instances.Skip(sounds), e => e.Path.EndsWith("Count_Lp_01") && e.Playing);
         }
 
         [Fact]

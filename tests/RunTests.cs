@@ -189,19 +189,29 @@ public class RunTests
             Ok(P.GetPowerType() == type && Click("PowerUpOk") && GetInt(key) == 1);
             Assert.Contains(FindObjectsOfType<PatternInfo>(), i => i.PowerType == type);
             Ok(Until(() => P.GetPowerType() == PowerUpType.None, 12) && P.IsAlive());
+            // Its end throws ten coins out from the bot.
+            Ok(Until(() => FindObjectsOfType<Coin>().Count(c => (c.transform.position - P.transform.position).magnitude < 4.5f) >= 10, 1));
         }
+        // Their levels are loaded and saved like the others'.
+        Level("ECLATOR", 2, "INVADOR", 1);
+        Ok(P.Charac.GetUpgradeLevel(UpgradeButtonType.ECLATOR) == 2 && P.Charac.GetUpgradeLevel(UpgradeButtonType.INVADOR) == 1);
+        P.Charac.SetLevel(UpgradeButtonType.ECLATOR, 3);
+        P.Charac.SaveStatistics();
+        Assert.Equal(3, GetInt("ECLATOR"));
     }
 
     [Fact]
     public void HyperjumpFromTheShipReachesTheNextWorld()
     {
         Level("BestWave", 1, "StartJump", 1, "FuelBonus", 1);
+        int sounds = FMODUnity.RuntimeManager.Instances.Count;
         Ok(TakeOff(0.9f));
         float fuel = P.Tanker.CurrentFuelCharge;
         Ok(ToShip());
         Ok(P.Tanker.CurrentFuelCharge == fuel + 10 && GetInt("FuelBonus") == 0 && FindObjectOfType<LevelControler>().GetCurrentWave() == 1);
         Ok(Until(() => P.Tanker.Safe, 20) && Is(Turning, 10));
         Assert.Equal("World02(Clone)", FindObjectOfType<CameraRoot>().CurrentWorld.name);
+        Assert.DoesNotContain(FMODUnity.RuntimeManager.Instances.Skip(sounds), e => e.Path.EndsWith("HyperFly_01") && e.Playing);
         Ok(Shows("WorldTitle: " + T("WORLD02")));
     }
 
@@ -220,18 +230,23 @@ public class RunTests
     public void GameOverShowsTheRunRevivesOnceByAdAndRestarts()
     {
         Level();
+        PurchaseSaver.SavePurchase("com.pelnerix.cosmobot.goldmultiplier");
+        var boost = FindObjectOfType<CameraRoot>().GameOverCanvas.multiplierFeedback.Visual.transform;
         Ok(TakeOff() && Jump());
         Drift();
         Ok(Until(() => Shown("Continue"), 15));
         int meters = FindObjectOfType<LevelControler>().GetProgression(), ads = Advertisement.ShowCount;
-        foreach (var text in new[] { "BotCount: bot: 0002", "RunGold: 3", "TotalGold: 3", $"Distance: {PlanetTools.GetReadableInt(meters)} m", "DeathReason: " + P.RunInformation.DeathrReason })
+        foreach (var text in new[] { "BotCount: bot: 0002", "RunGold: 6", "TotalGold: 6", $"Distance: {PlanetTools.GetReadableInt(meters)} m", "DeathReason: " + P.RunInformation.DeathrReason })
             Ok(Shows(text), text);
+        var first = boost.localPosition;
         Advertisement.NextResult = ShowResult.Skipped;
         Ok(Click("Continue") && State == Dead);
         Advertisement.NextResult = ShowResult.Finished;
         Ok(Click("Continue") && P.IsAlive() && Advertisement.ShowCount == ads + 2 && Is(Turning, 10));
         Drift();
         Ok(Until(() => Shown("Continue"), 15) && !Click("Continue"));
+        Wait(2);
+        Assert.Equal(first, boost.localPosition);
         Ok(Click("Restart") && Is(OnStart, 8));
     }
 
@@ -269,5 +284,16 @@ public class RunTests
         var pm = FindObjectOfType<PatternManager>();
         Assert.Equal("Fuel2 Fuel Gift PowerDestructor", string.Join(" ", pm.GetRandomPattern(2, FUEL).name, pm.GetRandomPattern(1, FUEL).name,
             pm.GetRandomPattern(5, POWERUP).name, pm.GetRandomPattern(1, PowerUpType.Destructor).name));
+        // Fuel patterns only at difficulty 2: a higher one is lowered to it.
+        var go = new GameObject("FuelAt2");
+        go.SetActive(false);
+        var only2 = go.AddComponent<PatternManager>();
+        only2.Patterns = pm.Patterns.Where(p => p.name != "Fuel").ToList();
+        go.SetActive(true);
+        Ok(only2.GetRandomPattern(3, FUEL).name == "Fuel2" && only2.GetSpecificPattern(4, new System.Random(1), FUEL).name == "Fuel2");
+        // The day's wave: no more collectibles than patterns between its first and last.
+        var day = new DailyChallengeWave { Difficulties = Enumerable.Range(0, 8).Select(i => new DailyChallengeDifficultyRange()).ToList(), minCollectible = 7 };
+        day.Initialise(new System.Random(1), pm);
+        Assert.Equal(6 * 3, day.CollectibleCount);
     }
 }

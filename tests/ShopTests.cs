@@ -55,8 +55,17 @@ namespace Cosmobot.Tests
             Click(run, "Lootbox");
             var c = run.Player.Charac;
             int gold = c.CurrentGold, bonus = c.CurrenShield + c.CurrentFuelBonus + c.CurrentEnergyDrink + c.CurrentCashMachin;
-            if (confirm != null) Click(run, confirm);
-            Assert.True(run.WaitFor(() => Object.FindObjectOfType<LootboxUI>().IsOpen(), 5));
+            var log = new System.Text.StringBuilder();
+            var sink = Debug.Sink;
+            Debug.Sink = line => log.AppendLine(line);
+            try
+            {
+                if (confirm != null) Click(run, confirm);
+                Assert.True(run.WaitFor(() => Object.FindObjectOfType<LootboxUI>().IsOpen(), 5));
+            }
+            finally { Debug.Sink = sink; }
+            // Once gold is drawn, the gold-only cards still find gold.
+            Assert.DoesNotContain("CAN'T FIND LOOT ITEM", log.ToString());
             var cards = Enumerable.Range(0, 4).Select(i => new { Type = Text("LootTitle" + i), Value = Text("LootValue" + i) }).ToList();
             Assert.Equal(gold + cards.Where(k => k.Type == "LOOTBOX_GOLD").Sum(k => int.Parse(k.Value)), c.CurrentGold);
             var items = new[] { "LOOTBOX_SHIELD", "LOOTBOX_FUEL", "LOOTBOX_DRINK", "LOOTBOX_CASH_MACHINE" };
