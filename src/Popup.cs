@@ -77,13 +77,13 @@ public class Popup : MonoBehaviour
 
         if(!AdManager.Instance.IsAdAvailable())
         {
-            ValidateAddButton.GetComponentInChildren<Button>().interactable = false;
-            ValidateAddButton.GetComponentInChildren<CanvasGroup>().alpha = 0.25f;  
+            ValidateAddButton.GetComponentInChildren<Button>(true).interactable = false;
+            ValidateAddButton.GetComponentInChildren<CanvasGroup>(true).alpha = 0.25f;  
         }
         else
         {
-            ValidateAddButton.GetComponentInChildren<Button>().interactable = true;
-            ValidateAddButton.GetComponentInChildren<CanvasGroup>().alpha = 1;
+            ValidateAddButton.GetComponentInChildren<Button>(true).interactable = true;
+            ValidateAddButton.GetComponentInChildren<CanvasGroup>(true).alpha = 1;
         }
     }
 

@@ -119,7 +119,12 @@ namespace Cosmobot.Tests
                 Assert.True(run.Game.Click("DeleteSave"));
                 Assert.True(run.Game.Click("DeleteSave"));
                 Assert.DoesNotContain("PopupMessage", run.Screen());
-                Assert.True(run.Game.Click("DeleteSave"));
+                var log = new System.Text.StringBuilder();
+                var sink = Debug.Sink;
+                Debug.Sink = line => log.AppendLine(line);
+                try { Assert.True(run.Game.Click("DeleteSave")); }
+                finally { Debug.Sink = sink; }
+                Assert.DoesNotContain("Exception", log.ToString());
                 Assert.Contains("PopupMessage: Delete your save? All progress will be lost.", run.Screen());
                 Assert.True(run.Game.Click("PopupValidate"));
                 run.Game.Wait(3);
