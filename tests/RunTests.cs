@@ -9,7 +9,7 @@ using static UnityEngine.Object;
 
 namespace Cosmobot.Tests;
 
-// The run (issue 5), played on the host's scenes.
+// The run, played on the host's scenes.
 public class RunTests
 {
     static void Ok(bool condition, string message = null) => Assert.True(condition, message);

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 
 namespace Cosmobot.Tests
 {
-    // Options (job 11), music (job 19) and the save kept across launches (job 20).
+    // Options, music and the save kept across launches.
     public class ServiceTests
     {
         static bool Playing(string music)

@@ -10,7 +10,7 @@ using Object = UnityEngine.Object;
 
 namespace Cosmobot.Tests
 {
-    // Jobs 12-15 and 18: the shop, real-money offers, skins, lootboxes and the promotion popup, from the host's scenes.
+    // The shop, real-money offers, skins, lootboxes and the promotion popup, from the host's scenes.
     public class ShopTests
     {
         /// A save with these bots and gold (and what `more` writes), launched up to the level.
