@@ -82,19 +82,19 @@ public class BasePowerUP : MonoBehaviour
 
       void OnCollisionEnter2D(Collision2D collision)
       {
-            var cooldownCollide = collision.collider.GetComponent<IPowerUpCllider>();
-            if (cooldownCollide != null)
+            var powerUpCollider = collision.collider.GetComponent<IPowerUpCllider>();
+            if (powerUpCollider != null)
             {
-                  cooldownCollide.OnPowerUpCollid(this);
+                  powerUpCollider.OnPowerUpCollid(this);
             }
       }
 
       void OnTriggerEnter2D(Collider2D collider)
       {
-            var cooldownCollide = collider.GetComponent<IPowerUpCllider>();
-            if (cooldownCollide != null)
+            var powerUpCollider = collider.GetComponent<IPowerUpCllider>();
+            if (powerUpCollider != null)
             {
-                  cooldownCollide.OnPowerUpCollid(this);
+                  powerUpCollider.OnPowerUpCollid(this);
             }
       }
 

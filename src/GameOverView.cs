@@ -169,14 +169,14 @@ public class GameOverView : MonoBehaviour
             DeathReason.resizeTextMaxSize = 50;
         }
 		
-        int balls = ObscuredPrefs.GetInt("BotCount", 0);
-        BotCount.text = string.Format("bot: {0:D4}", balls);
+        int botCount = ObscuredPrefs.GetInt("BotCount", 0);
+        BotCount.text = string.Format("bot: {0:D4}", botCount);
         PanelRoot.transform.localScale = Vector3.zero;
         PanelRoot_Daily.transform.localScale = Vector3.zero;
         GetComponent<CanvasGroup>().alpha = 0.0f;
 
         m_bestRun = ObscuredPrefs.GetFloat("BestRun", 0);
-        if (balls == 0)
+        if (botCount == 0)
         {
             BestMeterText.text = "-";
         }
@@ -239,20 +239,20 @@ public class GameOverView : MonoBehaviour
 
         ShopButton.Initialise(player);
 
-        int balls = ObscuredPrefs.GetInt("BotCount", 0);
+        int botCount = ObscuredPrefs.GetInt("BotCount", 0);
 
-        if (balls >= 15)
+        if (botCount >= 15)
             SocialManager.Instance.ReportAchievement("CgkIgdv5raUeEAIQEw", 100.0);
-        if (balls >= 30)
+        if (botCount >= 30)
             SocialManager.Instance.ReportAchievement("CgkIgdv5raUeEAIQFA", 100.0);
-        if (balls >= 50)
+        if (botCount >= 50)
             SocialManager.Instance.ReportAchievement("CgkIgdv5raUeEAIQFQ", 100.0);
-        if (balls >= 100)
+        if (botCount >= 100)
             SocialManager.Instance.ReportAchievement("CgkIgdv5raUeEAIQFg", 100.0);
 
         var canContinueAnAd = false;
         if ((AdManager.Instance != null && AdManager.Instance.IsAdAvailable()) ||  
-            (PurchaseSaver.HasAdCleaner() && balls > 2))
+            (PurchaseSaver.HasAdCleaner() && botCount > 2))
         {
             canContinueAnAd = true;
         }
@@ -452,11 +452,11 @@ public class GameOverView : MonoBehaviour
 
         StartCoroutine(AnimationRoutine_daily(player, goldRun, totalgold, collectibleCount, win));
 
-        int balls = ObscuredPrefs.GetInt("BotCount", 0);
+        int botCount = ObscuredPrefs.GetInt("BotCount", 0);
 
         var canContinueAnAd = false;
         if ((AdManager.Instance != null && AdManager.Instance.IsAdAvailable()) ||
-            (PurchaseSaver.HasAdCleaner() && balls > 2))
+            (PurchaseSaver.HasAdCleaner() && botCount > 2))
         {
             canContinueAnAd = true;
         }

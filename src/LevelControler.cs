@@ -336,7 +336,7 @@ public class LevelControler : MonoBehaviour
             }
 
             PatternInfo pattern = null;
-            BonusType bonusForTheNextPatternerhkjfdkfKBRRRRRRR = BonusType.NONE;
+            BonusType bonusForTheNextPattern = BonusType.NONE;
             pattern = DailyChallengeWave.GetNextPatternID(UnityEngine.Mathf.Min(m_currentPatternCount, DailyChallengeWave.Difficulties.Count - 1));
             UnityEngine.Debug.LogWarning("Pattern to spawn = " + pattern.name);
 
@@ -347,7 +347,7 @@ public class LevelControler : MonoBehaviour
             }
             else
             {
-                InstanciateSpecifiquePattern(pattern, bonusForTheNextPatternerhkjfdkfKBRRRRRRR);
+                InstanciateSpecifiquePattern(pattern, bonusForTheNextPattern);
             }
         }
         else
@@ -361,26 +361,26 @@ public class LevelControler : MonoBehaviour
                 }
 
                 PatternInfo pattern = null;
-                BonusType bonusForTheNextPatternerhkjfdkf = BonusType.NONE;
+                BonusType bonusForTheNextPattern = BonusType.NONE;
 
                 if (m_player.GetPowerType() == PowerUpType.None)
                 {
-                    bonusForTheNextPatternerhkjfdkf = Waves[m_currentWaveCount].GetNextPatternBonus(Mathf.Min(m_currentPatternCount, Waves[m_currentWaveCount].Difficulties.Count - 1));
-                    if (m_currentPatternCount >= Waves[m_currentWaveCount].Difficulties.Count - 1) bonusForTheNextPatternerhkjfdkf = BonusType.NONE;
+                    bonusForTheNextPattern = Waves[m_currentWaveCount].GetNextPatternBonus(Mathf.Min(m_currentPatternCount, Waves[m_currentWaveCount].Difficulties.Count - 1));
+                    if (m_currentPatternCount >= Waves[m_currentWaveCount].Difficulties.Count - 1) bonusForTheNextPattern = BonusType.NONE;
 
                     //Powerup Hack
-                    if (bonusForTheNextPatternerhkjfdkf == BonusType.POWERUP)
+                    if (bonusForTheNextPattern == BonusType.POWERUP)
                     {
-                        if (m_player.GetPowerTypeToSpawn() == PowerUpType.None || m_availablePowerups.Count == 0) bonusForTheNextPatternerhkjfdkf = BonusType.NONE;
+                        if (m_player.GetPowerTypeToSpawn() == PowerUpType.None || m_availablePowerups.Count == 0) bonusForTheNextPattern = BonusType.NONE;
                     }
 
-                    if (bonusForTheNextPatternerhkjfdkf == BonusType.NONE)
+                    if (bonusForTheNextPattern == BonusType.NONE)
                     {
                         pattern = Patterns.GetRandomPattern(difficulty, m_player.GetPowerType());
                     }
                     else
                     {
-                        pattern = Patterns.GetRandomPattern(difficulty, bonusForTheNextPatternerhkjfdkf);
+                        pattern = Patterns.GetRandomPattern(difficulty, bonusForTheNextPattern);
                     }
                 }
                 else
@@ -389,7 +389,7 @@ public class LevelControler : MonoBehaviour
                 }
 
 
-                InstanciateSpecifiquePattern(pattern, bonusForTheNextPatternerhkjfdkf);
+                InstanciateSpecifiquePattern(pattern, bonusForTheNextPattern);
             }
             else
             {

@@ -59,10 +59,10 @@ public class OptionUICanvas : MonoBehaviour
         LevelDebugField.gameObject.SetActive(false);
     }
 
-    private void OnLevelDebugChange(string arg0)
+    private void OnLevelDebugChange(string text)
     {
         int wave;
-        if (int.TryParse(arg0, out wave))
+        if (int.TryParse(text, out wave))
         {
             FindObjectOfType<LevelControler>().GoToSpecificWorld = wave;
         }

@@ -126,7 +126,7 @@ public class Player : MonoBehaviour
     private CameraRoot m_cameraRoot;
 
     private Vector3 m_viewportPosition;
-    private Vector3 m_previousDirection;
+    private Vector3 m_previousPosition;
     private BasePowerUP m_powerup = null;
 
     private float m_stateTimer = 0;
@@ -394,7 +394,7 @@ public class Player : MonoBehaviour
             UpdateBumper();
         }
         
-        m_previousDirection = transform.position;
+        m_previousPosition = transform.position;
     }
 
     private IEnumerator ResetCameraRoutine()
@@ -583,7 +583,7 @@ public class Player : MonoBehaviour
             _rigidbody.drag = 0;
         }
 
-        Vector3 currentDirection = -(transform.position - m_previousDirection);
+        Vector3 currentDirection = -(transform.position - m_previousPosition);
 
         if (currentDirection.magnitude > 0.015f)
         {
@@ -1316,7 +1316,7 @@ public class Player : MonoBehaviour
         initial_speed = -Mathf.Abs(initial_speed);
 
         Vector3 currentDirection = current.position - transform.position;
-        Vector3 previousDirection = current.position - m_previousDirection;
+        Vector3 previousDirection = current.position - m_previousPosition;
         float val = Vector3.Cross(currentDirection, previousDirection).z;
 
         if (val < 0)

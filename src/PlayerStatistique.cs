@@ -488,8 +488,8 @@ public class PlayerStatistique : ScriptableObject
         UpgradeInfo info = GetUpgradesInfo(type)[0];
         if (info.LockLevelZero)
         {
-            int reactorLevel = GetUpgradeLevel(type);
-            if (reactorLevel == 0) { return 0; }
+            int upgradeLevel = GetUpgradeLevel(type);
+            if (upgradeLevel == 0) { return 0; }
         }
 
         return GetMaxUpgradeLevel(type);

@@ -21,9 +21,9 @@ public class ProgressionUIRoot : MonoBehaviour
     public void SetProgression(float meters)
     {
         int _wavestart = PlanetTools.MeterfromPattern(m_waveID, 0, m_patternCount);
-        int _wavesqnd = PlanetTools.MeterfromPattern(m_waveID, m_patternCount, m_patternCount);
+        int _waveend = PlanetTools.MeterfromPattern(m_waveID, m_patternCount, m_patternCount);
 
-        float _posX = (meters - _wavestart) / (_wavesqnd - _wavestart);
+        float _posX = (meters - _wavestart) / (_waveend - _wavestart);
         _posX = Mathf.Clamp01(_posX);
    
         m_expecedPosition = (_posX - 0.5f )* new Vector3(ProgressionBG.rectTransform.rect.width, 0, 0);
