@@ -92,7 +92,7 @@ public class DailyChallengeWave
     public BonusType GetNextPatternBonus(System.Random r)
     {
         var patternRange = Difficulties.Count - 2;
-        this.m_fuelCurrentPercent += ((minCollectible + maxCollectible) / 2f) * 1.0f / (float)patternRange;
+        this.m_fuelCurrentPercent += ((minCollectible + maxCollectible) / 2f) / patternRange;
         var probFuelSpawn = (float)(this.m_fuelCurrentPercent + r.NextDouble());
         if (probFuelSpawn >= 1.0f && (this.m_fuelSpawned < maxCollectible))
         {

@@ -523,7 +523,7 @@ public class GameOverView : MonoBehaviour
                 FMODUnity.RuntimeManager.CreateInstance("event:/SD/UI/SFX_UI_Count_Lp_01");
             coinSound.start();
 
-            var collectibleRatio = (float)player.DailyCollectibleCount / (float)collectibleCount;
+            var collectibleRatio = (float)player.DailyCollectibleCount / collectibleCount;
             for (int i = 0; i < 30; ++i)
             {
                 boulonText_Daily.text = PlanetTools.GetReadableInt((i * player.DailyCollectibleCount / 30));
@@ -554,7 +554,7 @@ public class GameOverView : MonoBehaviour
 
             boulonText_Daily.text = PlanetTools.GetReadableInt(player.DailyCollectibleCount);
             ProgressGauge.sizeDelta =
-                new Vector2(m_defaultProgressGauge.x * ((float)player.DailyCollectibleCount / (float)collectibleCount),
+                new Vector2(m_defaultProgressGauge.x * ((float)player.DailyCollectibleCount / collectibleCount),
                     m_defaultProgressGauge.y);
             yield return new WaitForSeconds(0.5f);
 

@@ -255,8 +255,7 @@ public class LevelControler : MonoBehaviour
 
         if (m_availablePowerups.Count == 0) return PowerUpType.None;
         int rand = (int)(UnityEngine.Random.value * m_availablePowerups.Count);
-        PowerUpType finalResult = m_availablePowerups[rand];
-        return finalResult;
+        return m_availablePowerups[rand];
     }
 
     public void ConsumePowerup(PowerUpType type)
@@ -723,8 +722,7 @@ public class LevelControler : MonoBehaviour
 
     public int GetProgression()
     {
-        int max = m_cameraRoot.PlayerUI.MeterRoot.GetBestScore();
-        return max;
+        return m_cameraRoot.PlayerUI.MeterRoot.GetBestScore();
     }
 
     public void Update()

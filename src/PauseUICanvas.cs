@@ -84,7 +84,7 @@ public class PauseUICanvas : MonoBehaviour
 
     public void Restart()
     {
-        Popup popup = Instantiate(PopupPrefab) as Popup;
+        Popup popup = Instantiate(PopupPrefab);
         popup.MessageLabel.text = TranslationBase.Instance.GetTranslationFor("PAUSE_RESTART");
         popup.ValidateAction = RestartConfirmed;
         popup.CancelAction = null;

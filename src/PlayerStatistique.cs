@@ -348,8 +348,7 @@ public class PlayerStatistique : ScriptableObject
     public float GetPowerUpDuration(BasePowerUP powerUp)
     {
         UpgradeButtonType type = PlanetTools.PowerUpToUpgrade(powerUp.PowerType);
-        float value = m_typeToInfo[type][m_typeToLevel[type]].data;
-        return value;
+        return m_typeToInfo[type][m_typeToLevel[type]].data;
     }
 
     public void AddGold(int gold)
@@ -421,9 +420,7 @@ public class PlayerStatistique : ScriptableObject
 
     public float GetFuelStart()
     {
-        float value = FuelStarterPerLevel[m_typeToLevel[UpgradeButtonType.FUEL_START]].data;
-
-        return value;
+        return FuelStarterPerLevel[m_typeToLevel[UpgradeButtonType.FUEL_START]].data;
     }
 
     public float GetFuelAmplificator()

@@ -77,7 +77,7 @@ public class ShopUpgradeButton : MonoBehaviour, ICollectionPastille, IBuyableSho
         if (CompletionImage != null)
         {
             CompletionImage.gameObject.SetActive(m_currentLevel > 0);
-            CompletionImage.rectTransform.sizeDelta = new Vector2(m_defaultSize.x * ((float) m_currentLevel / (float) m_maxLevel) ,m_defaultSize.y);
+            CompletionImage.rectTransform.sizeDelta = new Vector2(m_defaultSize.x * ((float) m_currentLevel / m_maxLevel) ,m_defaultSize.y);
         }
 
         if(Lock == null)
@@ -143,12 +143,12 @@ public class ShopUpgradeButton : MonoBehaviour, ICollectionPastille, IBuyableSho
 
     public float GetProgressRatio()
     {
-        return ((float)m_currentLevel / (float)m_maxLevel);
+        return ((float)m_currentLevel / m_maxLevel);
     }
 
     public float GetNextProgressRatio()
     {
-        return ((float)(m_currentLevel +1) / (float)m_maxLevel);
+        return ((float)(m_currentLevel +1) / m_maxLevel);
     }
 
     public virtual string GetOwnedText()

@@ -31,7 +31,7 @@ public class ShopUpgradeButtonReal : ShopUpgradeButton
         if (CompletionImage != null)
         {
             CompletionImage.gameObject.SetActive(m_currentLevel > 0);
-            CompletionImage.rectTransform.sizeDelta = new Vector2(m_defaultSize.x * ((float)m_currentLevel / (float)m_maxLevel), m_defaultSize.y);
+            CompletionImage.rectTransform.sizeDelta = new Vector2(m_defaultSize.x * ((float)m_currentLevel / m_maxLevel), m_defaultSize.y);
         }
     }
 

@@ -101,18 +101,18 @@ public class Wave
     public BonusType GetNextPatternBonus()
     {
         var patternRange = Difficulties.Count - 2;
-        this.m_pUpCurrentPercent += ((minPup + maxPup) / 2f) * 1.0f / (float)patternRange;
+        this.m_pUpCurrentPercent += ((minPup + maxPup) / 2f) / patternRange;
         var probPupSpawn = this.m_pUpCurrentPercent + UnityEngine.Random.value;
         if (probPupSpawn >= 1.0f && (this.m_pupSpawned < maxPup))
         {
             this.m_pupSpawned += 1;
             this.m_pUpCurrentPercent = 0f;
-            this.m_fuelCurrentPercent += ((minFuel + maxFuel) / 2f) * 1.0f / (float)patternRange;
+            this.m_fuelCurrentPercent += ((minFuel + maxFuel) / 2f) / patternRange;
             return BonusType.POWERUP;
         }
         else
         {
-            this.m_fuelCurrentPercent += ((minFuel + maxFuel) / 2f) * 1.0f / (float)patternRange;
+            this.m_fuelCurrentPercent += ((minFuel + maxFuel) / 2f) / patternRange;
             var probFuelSpawn = this.m_fuelCurrentPercent + UnityEngine.Random.value;
             if (probFuelSpawn >= 1.0f && (this.m_fuelSpawned < maxFuel))
             {
