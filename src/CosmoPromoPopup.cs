@@ -85,7 +85,7 @@ public class CosmoPromoPopup : MonoBehaviour
         if (Purchaser.instance != null)
         {
             
-            if (string.Equals(promo.Product, "com.pelnerix.cosmobot.starterpack"))
+            if (string.Equals(promo.Product, Purchaser.s_starterPack))
             {
                 NewPrice.text = Purchaser.instance.GetPricefor(promo.Product);
 
@@ -109,7 +109,7 @@ public class CosmoPromoPopup : MonoBehaviour
                     newS = adPrice.ToString();
                 }
                 OldPrice.text = newS;
-            }else if (string.Equals(promo.Product, "com.pelnerix.cosmobot.krosmozpack"))
+            }else if (string.Equals(promo.Product, Purchaser.s_KrosPack))
             {
                 NewPrice.text = Purchaser.instance.GetPricefor(promo.Product);
 
